@@ -41,6 +41,27 @@ class StringConverter
             bytes[i] = (byte)(data[i]);
         }
 
+        return Decode(bytes, codePage);
+    }
+
+    /// <summary>
+    /// Reads a NUL-terminated narrow string; the bytes before the NUL are decoded by the same
+    /// code-page rules as the std::string overload.
+    /// </summary>
+    unsafe public static string ToCSharpString(sbyte* src, UInt32 codePage)
+    {
+        UInt32 size = 0;
+        while (src[size] != 0) {
+            ++size;
+        }
+
+        byte[] bytes = new byte[size];
+        System.Runtime.InteropServices.Marshal.Copy((IntPtr)src, bytes, 0, (int)size);
+        return Decode(bytes, codePage);
+    }
+
+    private static string Decode(byte[] bytes, UInt32 codePage)
+    {
         string result;
         switch (codePage) {
             case 65000: //utf7

@@ -1,0 +1,352 @@
+// Members whose issues are not done yet: each throws until its issue lands.
+internal partial class Module1
+{
+    internal static int xa;
+    internal static bool wx, wz, xg, xd, rw;
+    internal static __scrt_native_startup_state __scrt_current_native_startup_state;
+    internal static uint __scrt_native_dllmain_reason = uint.MaxValue;
+    internal unsafe static delegate*<void>* xq;
+    internal unsafe static delegate*<void>* xu;
+    internal static uint AtExitCapacity;
+    internal unsafe static std._Fac_node* xx;
+
+    internal unsafe static int act(sbyte* left, uint leftSize, sbyte* right, uint rightSize)
+    {
+        throw new System.NotImplementedException();
+    }
+
+    internal unsafe static std.CppNarrowString* aai(std.CppNarrowString* d, sbyte* p, uint n)
+    {
+        throw new System.NotImplementedException();
+    }
+
+    internal unsafe static std.CppNarrowString* abr(std.CppNarrowString* d, sbyte* p, uint n)
+    {
+        throw new System.NotImplementedException();
+    }
+
+    internal unsafe static void aal(uint where, std.CppNarrowString* value)
+    {
+        throw new System.NotImplementedException();
+    }
+
+    internal unsafe static std.CppWideString* ajk(std.CppWideString* d, char* p, uint n)
+    {
+        throw new System.NotImplementedException();
+    }
+
+    internal unsafe static uint aln(char* data, uint size, uint off, char ch)
+    {
+        throw new System.NotImplementedException();
+    }
+
+    internal unsafe static void abj(std.bv* d)
+    {
+        throw new System.NotImplementedException();
+    }
+
+    internal unsafe static void aga(std.bv* d, uint capacity)
+    {
+        throw new System.NotImplementedException();
+    }
+
+    internal unsafe static void agn(std.bv* d, uint where, std.CppNarrowString* value)
+    {
+        throw new System.NotImplementedException();
+    }
+
+    internal static void afz()
+    {
+        throw new System.NotImplementedException();
+    }
+
+    internal unsafe static std.hp* anj(std.hl* d)
+    {
+        throw new System.NotImplementedException();
+    }
+
+    internal unsafe static void InitBufferPointers(std.FileHandle* p0)
+    {
+        throw new System.NotImplementedException();
+    }
+
+    internal unsafe static sbyte* GetGetBase(std.FileHandle* p0)
+    {
+        throw new System.NotImplementedException();
+    }
+
+    internal unsafe static sbyte* GetGetNext(std.FileHandle* p0)
+    {
+        throw new System.NotImplementedException();
+    }
+
+    internal unsafe static sbyte* GetGetEnd(std.FileHandle* p0)
+    {
+        throw new System.NotImplementedException();
+    }
+
+    internal unsafe static void SetGetArea(std.FileHandle* p0, sbyte* p1, sbyte* p2, sbyte* p3)
+    {
+        throw new System.NotImplementedException();
+    }
+
+    internal unsafe static void BumpGetNext(std.FileHandle* p0, int p1)
+    {
+        throw new System.NotImplementedException();
+    }
+
+    internal unsafe static sbyte* DecrementGetNext(std.FileHandle* p0)
+    {
+        throw new System.NotImplementedException();
+    }
+
+    internal unsafe static int PeekChar(std.FileHandle* p0)
+    {
+        throw new System.NotImplementedException();
+    }
+
+    internal unsafe static int TakeChar(std.FileHandle* p0)
+    {
+        throw new System.NotImplementedException();
+    }
+
+    internal unsafe static std.cb* alo(std.locale* loc)
+    {
+        throw new System.NotImplementedException();
+    }
+
+    internal unsafe static bool AlwaysNoConversion(std.codecvt_base* p0)
+    {
+        throw new System.NotImplementedException();
+    }
+
+    internal unsafe static void alg(std.gs* d, _iobuf* file, std.gs._Initfl mode)
+    {
+        throw new System.NotImplementedException();
+    }
+
+    internal unsafe static void aan(std.bw* d)
+    {
+        throw new System.NotImplementedException();
+    }
+
+    internal unsafe static void akj(std.gr* d)
+    {
+        throw new System.NotImplementedException();
+    }
+
+    internal unsafe static void DestroyStringHandle(std.StringHandle* p0)
+    {
+        throw new System.NotImplementedException();
+    }
+
+    internal unsafe static _iobuf* fopen(sbyte* p0, sbyte* p1)
+    {
+        throw new System.NotImplementedException();
+    }
+
+    internal unsafe static int fclose(_iobuf* p0)
+    {
+        throw new System.NotImplementedException();
+    }
+
+    internal unsafe static uint fwrite(void* p0, uint p1, uint p2, _iobuf* p3)
+    {
+        throw new System.NotImplementedException();
+    }
+
+    internal unsafe static int setvbuf(_iobuf* p0, sbyte* p1, int p2, uint p3)
+    {
+        throw new System.NotImplementedException();
+    }
+
+    internal unsafe static int ungetc(int p0, _iobuf* p1)
+    {
+        throw new System.NotImplementedException();
+    }
+
+    internal unsafe static void _lock_file(_iobuf* p0)
+    {
+        throw new System.NotImplementedException();
+    }
+
+    internal unsafe static void _unlock_file(_iobuf* p0)
+    {
+        throw new System.NotImplementedException();
+    }
+
+    internal unsafe static Json.Value* ado()
+    {
+        throw new System.NotImplementedException();
+    }
+
+    internal unsafe static sbyte* ads(sbyte* p, uint length)
+    {
+        throw new System.NotImplementedException();
+    }
+
+    internal unsafe static sbyte* adt(sbyte* p, uint length)
+    {
+        throw new System.NotImplementedException();
+    }
+
+    internal unsafe static bool ael(Json.Value.CZString* a, Json.Value.CZString* b)
+    {
+        throw new System.NotImplementedException();
+    }
+
+    internal unsafe static void aep(Json.Value.CommentInfo* comments, uint count)
+    {
+        throw new System.NotImplementedException();
+    }
+
+    internal unsafe static void aer(Json.Value* a, Json.Value* b)
+    {
+        throw new System.NotImplementedException();
+    }
+
+    internal unsafe static void afa(Json.Value* d, Json.Value* other)
+    {
+        throw new System.NotImplementedException();
+    }
+
+    internal unsafe static void afb(Json.Value* d)
+    {
+        throw new System.NotImplementedException();
+    }
+
+    internal unsafe static void afc(Json.Value* d, Json.Value* other)
+    {
+        throw new System.NotImplementedException();
+    }
+
+    internal unsafe static Json.Value* afe(Json.Value* d, sbyte* begin, sbyte* end)
+    {
+        throw new System.NotImplementedException();
+    }
+
+    internal unsafe static Json.Value* afd(Json.Value* d, sbyte* begin, sbyte* end)
+    {
+        throw new System.NotImplementedException();
+    }
+
+    internal unsafe static void afl(Json.Value* d, sbyte* text, uint length, Json.CommentPlacement placement)
+    {
+        throw new System.NotImplementedException();
+    }
+
+    internal unsafe static void AES_Decrypt(void* key, byte* block)
+    {
+        throw new System.NotImplementedException();
+    }
+
+    internal unsafe static void AES_Encrypt(void* key, byte* block)
+    {
+        throw new System.NotImplementedException();
+    }
+
+    internal unsafe static uint ahw(AES_ALG_INFO* AlgInfo, byte* CipherTxt, uint CipherTxtLen, byte* PlainTxt, uint* PlainTxtLen)
+    {
+        throw new System.NotImplementedException();
+    }
+
+    internal unsafe static uint ahx(AES_ALG_INFO* AlgInfo, byte* CipherTxt, uint CipherTxtLen, byte* PlainTxt, uint* PlainTxtLen)
+    {
+        throw new System.NotImplementedException();
+    }
+
+    internal unsafe static uint ahy(AES_ALG_INFO* AlgInfo, byte* CipherTxt, uint CipherTxtLen, byte* PlainTxt, uint* PlainTxtLen)
+    {
+        throw new System.NotImplementedException();
+    }
+
+    internal unsafe static uint ahz(AES_ALG_INFO* AlgInfo, byte* CipherTxt, uint CipherTxtLen, byte* PlainTxt, uint* PlainTxtLen)
+    {
+        throw new System.NotImplementedException();
+    }
+
+    internal unsafe static uint CFB_DecFinal(AES_ALG_INFO* AlgInfo, byte* PlainTxt, uint* PlainTxtLen)
+    {
+        throw new System.NotImplementedException();
+    }
+
+    internal static void aqi(object value)
+    {
+        throw new System.NotImplementedException();
+    }
+
+    internal static object aqj()
+    {
+        throw new System.NotImplementedException();
+    }
+
+    internal static void aqk()
+    {
+        throw new System.NotImplementedException();
+    }
+
+    internal unsafe static int _atexit_m(delegate*<void> func)
+    {
+        throw new System.NotImplementedException();
+    }
+
+    internal static void _exit_callback()
+    {
+        throw new System.NotImplementedException();
+    }
+
+    internal static void _app_exit_callback()
+    {
+        throw new System.NotImplementedException();
+    }
+
+    internal static void aqv()
+    {
+        throw new System.NotImplementedException();
+    }
+
+    internal static void _cexit()
+    {
+        throw new System.NotImplementedException();
+    }
+
+    internal static bool apb()
+    {
+        throw new System.NotImplementedException();
+    }
+
+    internal static bool apc()
+    {
+        throw new System.NotImplementedException();
+    }
+
+    internal static void apf()
+    {
+        throw new System.NotImplementedException();
+    }
+
+    internal unsafe static void apt(b.LanguageSupport* d)
+    {
+        throw new System.NotImplementedException();
+    }
+
+    internal static void apw()
+    {
+        throw new System.NotImplementedException();
+    }
+
+    internal unsafe static Updater* ame()
+    {
+        throw new System.NotImplementedException();
+    }
+
+    internal unsafe static void amn(Updater* d)
+    {
+        throw new System.NotImplementedException();
+    }
+
+    internal unsafe static void aml(Updater* d)
+    {
+        throw new System.NotImplementedException();
+    }
+}
