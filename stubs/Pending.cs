@@ -10,61 +10,6 @@ internal partial class Module1
     internal static uint AtExitCapacity;
     internal unsafe static std._Fac_node* xx;
 
-    internal unsafe static int act(sbyte* left, uint leftSize, sbyte* right, uint rightSize)
-    {
-        throw new System.NotImplementedException();
-    }
-
-    internal unsafe static std.CppNarrowString* aai(std.CppNarrowString* d, sbyte* p, uint n)
-    {
-        throw new System.NotImplementedException();
-    }
-
-    internal unsafe static std.CppNarrowString* abr(std.CppNarrowString* d, sbyte* p, uint n)
-    {
-        throw new System.NotImplementedException();
-    }
-
-    internal unsafe static void aal(uint where, std.CppNarrowString* value)
-    {
-        throw new System.NotImplementedException();
-    }
-
-    internal unsafe static std.CppWideString* ajk(std.CppWideString* d, char* p, uint n)
-    {
-        throw new System.NotImplementedException();
-    }
-
-    internal unsafe static uint aln(char* data, uint size, uint off, char ch)
-    {
-        throw new System.NotImplementedException();
-    }
-
-    internal unsafe static void abj(std.bv* d)
-    {
-        throw new System.NotImplementedException();
-    }
-
-    internal unsafe static void aga(std.bv* d, uint capacity)
-    {
-        throw new System.NotImplementedException();
-    }
-
-    internal unsafe static void agn(std.bv* d, uint where, std.CppNarrowString* value)
-    {
-        throw new System.NotImplementedException();
-    }
-
-    internal static void afz()
-    {
-        throw new System.NotImplementedException();
-    }
-
-    internal unsafe static std.hp* anj(std.hl* d)
-    {
-        throw new System.NotImplementedException();
-    }
-
     internal unsafe static void InitBufferPointers(std.FileHandle* p0)
     {
         throw new System.NotImplementedException();
