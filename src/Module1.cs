@@ -1459,7 +1459,7 @@ internal partial class Module1
             t++;
         }
         int _Count = (int)(t - key);
-        return afd(d, key, key + _Count);
+        return afe(d, key, key + _Count);
     }
 
     internal unsafe static Json.Value* GetMember(Json.Value* d, std.CppNarrowString* key)
@@ -1470,7 +1470,7 @@ internal partial class Module1
             t = (sbyte*)*(int*)key;
         }
         uint _Count = (uint)*(int*)((nint)key + 16);
-        return afd(d, t, t + (int)_Count);
+        return afe(d, t, t + (int)_Count);
     }
 
     [return: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)]

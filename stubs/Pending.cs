@@ -10,66 +10,6 @@ internal partial class Module1
     internal static uint AtExitCapacity;
     internal unsafe static std._Fac_node* xx;
 
-    internal unsafe static Json.Value* ado()
-    {
-        throw new System.NotImplementedException();
-    }
-
-    internal unsafe static sbyte* ads(sbyte* p, uint length)
-    {
-        throw new System.NotImplementedException();
-    }
-
-    internal unsafe static sbyte* adt(sbyte* p, uint length)
-    {
-        throw new System.NotImplementedException();
-    }
-
-    internal unsafe static bool ael(Json.Value.CZString* a, Json.Value.CZString* b)
-    {
-        throw new System.NotImplementedException();
-    }
-
-    internal unsafe static void aep(Json.Value.CommentInfo* comments, uint count)
-    {
-        throw new System.NotImplementedException();
-    }
-
-    internal unsafe static void aer(Json.Value* a, Json.Value* b)
-    {
-        throw new System.NotImplementedException();
-    }
-
-    internal unsafe static void afa(Json.Value* d, Json.Value* other)
-    {
-        throw new System.NotImplementedException();
-    }
-
-    internal unsafe static void afb(Json.Value* d)
-    {
-        throw new System.NotImplementedException();
-    }
-
-    internal unsafe static void afc(Json.Value* d, Json.Value* other)
-    {
-        throw new System.NotImplementedException();
-    }
-
-    internal unsafe static Json.Value* afe(Json.Value* d, sbyte* begin, sbyte* end)
-    {
-        throw new System.NotImplementedException();
-    }
-
-    internal unsafe static Json.Value* afd(Json.Value* d, sbyte* begin, sbyte* end)
-    {
-        throw new System.NotImplementedException();
-    }
-
-    internal unsafe static void afl(Json.Value* d, sbyte* text, uint length, Json.CommentPlacement placement)
-    {
-        throw new System.NotImplementedException();
-    }
-
     internal unsafe static void AES_Decrypt(void* key, byte* block)
     {
         throw new System.NotImplementedException();
