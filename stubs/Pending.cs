@@ -10,41 +10,6 @@ internal partial class Module1
     internal static uint AtExitCapacity;
     internal unsafe static std._Fac_node* xx;
 
-    internal unsafe static void AES_Decrypt(void* key, byte* block)
-    {
-        throw new System.NotImplementedException();
-    }
-
-    internal unsafe static void AES_Encrypt(void* key, byte* block)
-    {
-        throw new System.NotImplementedException();
-    }
-
-    internal unsafe static uint ahw(AES_ALG_INFO* AlgInfo, byte* CipherTxt, uint CipherTxtLen, byte* PlainTxt, uint* PlainTxtLen)
-    {
-        throw new System.NotImplementedException();
-    }
-
-    internal unsafe static uint ahx(AES_ALG_INFO* AlgInfo, byte* CipherTxt, uint CipherTxtLen, byte* PlainTxt, uint* PlainTxtLen)
-    {
-        throw new System.NotImplementedException();
-    }
-
-    internal unsafe static uint ahy(AES_ALG_INFO* AlgInfo, byte* CipherTxt, uint CipherTxtLen, byte* PlainTxt, uint* PlainTxtLen)
-    {
-        throw new System.NotImplementedException();
-    }
-
-    internal unsafe static uint ahz(AES_ALG_INFO* AlgInfo, byte* CipherTxt, uint CipherTxtLen, byte* PlainTxt, uint* PlainTxtLen)
-    {
-        throw new System.NotImplementedException();
-    }
-
-    internal unsafe static uint CFB_DecFinal(AES_ALG_INFO* AlgInfo, byte* PlainTxt, uint* PlainTxtLen)
-    {
-        throw new System.NotImplementedException();
-    }
-
     internal static void aqi(object value)
     {
         throw new System.NotImplementedException();
