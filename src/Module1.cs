@@ -23,7 +23,7 @@ internal partial class Module1
     [System.Runtime.CompilerServices.FixedAddressValueType]
     internal static b.Progress DownloadProgress;
     [System.Runtime.CompilerServices.FixedAddressValueType]
-    internal unsafe static delegate*<void>* __onexitend_app_domain;
+    internal unsafe static void* __onexitend_app_domain;
     [System.Runtime.CompilerServices.FixedAddressValueType]
     internal unsafe static void* StateHandle;
     [System.Runtime.CompilerServices.FixedAddressValueType]
@@ -31,7 +31,7 @@ internal partial class Module1
     [System.Runtime.CompilerServices.FixedAddressValueType]
     internal static uint __exit_list_size_app_domain;
     [System.Runtime.CompilerServices.FixedAddressValueType]
-    internal unsafe static delegate*<void>* __onexitbegin_app_domain;
+    internal unsafe static void* __onexitbegin_app_domain;
 
     [System.Runtime.InteropServices.DllImport("msvcp140.dll", CallingConvention = System.Runtime.InteropServices.CallingConvention.ThisCall, SetLastError = true)]
     [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Unmanaged)]
@@ -3057,9 +3057,11 @@ internal partial class Module1
     /// <summary>
     /// Appends func to a growable list of exit callbacks. It returns 0 on success and -1 when func
     /// is null, no state lock exists, or memory runs out.
+    /// The list and its entries are typed void* because Mono can't compile a pointer to a function
+    /// pointer.
     /// </summary>
     [System.Security.SecurityCritical]
-    internal unsafe static int _atexit_helper(delegate*<void> func, uint* __pexit_list_size, delegate*<void>** __ponexitend_e, delegate*<void>** __ponexitbegin_e)
+    internal unsafe static int _atexit_helper(delegate*<void> func, uint* __pexit_list_size, void*** __ponexitend_e, void*** __ponexitbegin_e)
     {
         delegate*<void> registered = null;
         if (func == null)
@@ -3074,8 +3076,8 @@ internal partial class Module1
                 {
                     // Both list pointers are stored encoded. They are decoded before any
                     // arithmetic and encoded again once the new end is known.
-                    delegate*<void>* begin = (delegate*<void>*)DecodePointer((void*)*__ponexitbegin_e);
-                    delegate*<void>* end = (delegate*<void>*)DecodePointer((void*)*__ponexitend_e);
+                    void** begin = (void**)DecodePointer((void*)*__ponexitbegin_e);
+                    void** end = (void**)DecodePointer((void*)*__ponexitend_e);
                     int used = (int)((nint)end - (nint)begin);
                     // used is in bytes, and >> 2 gives the entry count for 4-byte pointers. Growth
                     // happens when the count reaches *__pexit_list_size, that is, when the list is
@@ -3092,8 +3094,8 @@ internal partial class Module1
                             // ReAllocHGlobal may move the block, so end is rebuilt from the new
                             // base plus the old byte offset.
                             System.IntPtr grown = System.Runtime.InteropServices.Marshal.ReAllocHGlobal(new System.IntPtr((void*)begin), new System.IntPtr((int)(currentBytes + growBytes)));
-                            end = (delegate*<void>*)((nint)grown.ToPointer() + used);
-                            begin = (delegate*<void>*)grown.ToPointer();
+                            end = (void**)((nint)grown.ToPointer() + used);
+                            begin = (void**)grown.ToPointer();
                             uint size = *__pexit_list_size;
                             uint growEntries = 512u < size ? 512u : size;
                             *__pexit_list_size = size + growEntries;
@@ -3104,16 +3106,16 @@ internal partial class Module1
                             // reallocation is tried. If that throws too, the outer catch leaves
                             // the list unchanged and the method returns -1.
                             System.IntPtr grown = System.Runtime.InteropServices.Marshal.ReAllocHGlobal(new System.IntPtr((void*)begin), new System.IntPtr((int)(*__pexit_list_size * 4u + 8u)));
-                            end = (delegate*<void>*)((nint)grown.ToPointer() - (nint)begin + (nint)end);
-                            begin = (delegate*<void>*)grown.ToPointer();
+                            end = (void**)((nint)grown.ToPointer() - (nint)begin + (nint)end);
+                            begin = (void**)grown.ToPointer();
                             *__pexit_list_size = *__pexit_list_size + 4u;
                         }
                     }
                     *end = func;
                     end++;
                     registered = func;
-                    *__ponexitbegin_e = (delegate*<void>*)EncodePointer((void*)begin);
-                    *__ponexitend_e = (delegate*<void>*)EncodePointer((void*)end);
+                    *__ponexitbegin_e = (void**)EncodePointer((void*)begin);
+                    *__ponexitend_e = (void**)EncodePointer((void*)end);
                 }
                 catch (System.OutOfMemoryException)
                 {
