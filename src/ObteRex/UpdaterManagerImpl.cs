@@ -60,6 +60,16 @@ namespace ObteRex
 
         private unsafe IUpdaterManager* m_updaterObj;
 
+        /// <summary>
+        /// Joins this object to the native updater: registers a native callback whose reports
+        /// reach UpdaterSingleton.Instance().
+        /// </summary>
+        public unsafe UpdaterImpl()
+        {
+            m_updaterObj = Module1.GetUpdaterManager();
+            Module1.SetCallback((Updater*)m_updaterObj, (IUpdaterCallback*)Module1.@new((uint)sizeof(UpdaterCallback)));
+        }
+
         public void OnUpdaterCheckFinished(CheckFinishedEventArgs args)
         {
             // Copying to a local first means a handler removed on another thread between the null
