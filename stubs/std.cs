@@ -123,12 +123,18 @@ namespace std
     [StructLayout(LayoutKind.Sequential, Size = 1)]
     internal struct _Lockit { }
 
+    /// <summary>
+    /// istreambuf_iterator: the stream buffer at +0, the fetched flag at +4, the cached char at +5.
+    /// </summary>
     [StructLayout(LayoutKind.Sequential, Size = 8)]
     internal struct bf { }
 
     [StructLayout(LayoutKind.Sequential, Size = 1)]
     internal struct bu { }
 
+    /// <summary>
+    /// vector&lt;string&gt;: first at +0, last at +4, end of storage at +8; 24-byte elements.
+    /// </summary>
     [StructLayout(LayoutKind.Sequential, Size = 12)]
     internal struct bv { }
 
@@ -192,6 +198,9 @@ namespace std
     [StructLayout(LayoutKind.Sequential, Size = 4)]
     internal struct fa { }
 
+    /// <summary>
+    /// A Json object map node: left +0, parent +4, right +8, colour +12, nil flag +13, key +16, value +24.
+    /// </summary>
     [StructLayout(LayoutKind.Sequential, Size = 48)]
     internal struct ff { }
 
@@ -213,6 +222,9 @@ namespace std
     [StructLayout(LayoutKind.Sequential, Size = 8)]
     internal struct hi { }
 
+    /// <summary>
+    /// A tree of strings: the head node at +0, the size at +4.
+    /// </summary>
     [StructLayout(LayoutKind.Sequential, Size = 8)]
     internal struct hl { }
 
@@ -222,6 +234,9 @@ namespace std
     [StructLayout(LayoutKind.Sequential, Size = 1)]
     internal struct ho { }
 
+    /// <summary>
+    /// A string tree node: the links and flags as in ff, the std::string key at +16.
+    /// </summary>
     [StructLayout(LayoutKind.Sequential, Size = 64)]
     internal struct hp { }
 

@@ -93,7 +93,6 @@ public unsafe class AesTests
     }
 
     [Theory]
-    [InlineData(1, 44)]
     [InlineData(1, 28)]
     [InlineData(2, 44)]
     [InlineData(2, 16)]

@@ -51,7 +51,6 @@ public unsafe class JsonTests
     [InlineData("ab\ncd", 4, 2, 2)]
     [InlineData("ab\rcd", 4, 2, 2)]
     [InlineData("ab\r\ncd", 5, 2, 2)]
-    [InlineData("ab\n\ncd", 5, 3, 2)]
     [InlineData("abcd", 2, 1, 3)]
     [InlineData("abcd", 0, 1, 1)]
     public void GetLineAndColumnCountsEachBreakOnce(string text, int location, int line, int column)

@@ -133,9 +133,13 @@ public unsafe class StdTests
     public void PastTheMaximumSizeIsALengthError()
     {
         std.CppNarrowString* s = Native.NarrowString("abc");
-        Exception e = Assert.Throws<InvalidOperationException>(() => { Module1.abr(s, (sbyte*)s, 2147483648u); });
+        // Only the size of the source is read before the length check.
+        std.CppNarrowString* huge = Native.NarrowString("");
+        huge->_Mysize = 2147483648u;
+        Exception e = Assert.Throws<InvalidOperationException>(() => { Module1.AssignString(s, huge); });
         Assert.Equal("string too long", e.Message);
-        e = Assert.Throws<InvalidOperationException>(() => { Module1.aai(s, (sbyte*)s, 2147483645u); });
+        huge->_Mysize = 2147483645u;
+        e = Assert.Throws<InvalidOperationException>(() => { Module1.Append(s, huge); });
         Assert.Equal("string too long", e.Message);
         Assert.Equal("abc", Native.Text(s));
 
