@@ -251,15 +251,16 @@ internal partial class Module1
             for (int i = 0; i < 3; i++)
             {
                 sbyte* text = (sbyte*)*(int*)(comments + i);
+                if (text == null)
+                {
+                    continue;
+                }
                 uint length = 0u;
-                while (text != null && text[length] != 0)
+                while (text[length] != 0)
                 {
                     length++;
                 }
-                if (text != null)
-                {
-                    *(int*)(copy + i) = (int)ads(text, length);
-                }
+                *(int*)(copy + i) = (int)ads(text, length);
             }
         }
         *(int*)((nint)d + 12) = (int)copy;
