@@ -103,14 +103,29 @@ internal partial class Module1
         CDownloader* downloader = (CDownloader*)*(int*)((nint)d + 40);
         *(double*)downloader = 0d;
         WriteFunction write = WriteDownloadData;
-        ProgressFunction progress = ReportDownloadSize;
+        void* curl = null;
+        long reported = 0L;
+        // Hands each new byte count on to the subscribers while the transfer runs; libcurl's calls
+        // with nothing new report nothing.
+        ProgressFunction progress = (fileLen, dltotal, dlnow, ultotal, ulnow) =>
+        {
+            uint result = ReportDownloadSize(fileLen, dltotal, dlnow, ultotal, ulnow);
+            if ((long)*fileLen > reported)
+            {
+                reported = (long)*fileLen;
+                double now = 0d;
+                curl_easy_getinfo(curl, CURLINFO.CURLINFO_SPEED_DOWNLOAD, &now);
+                ReportDownloadProgress(callback, reported, (long)dltotal, now);
+            }
+            return result;
+        };
         _iobuf* file;
         fixed (byte* name = System.Text.Encoding.UTF8.GetBytes(GetPackagePath(d) + "\0"))
         fixed (byte* mode = System.Text.Encoding.ASCII.GetBytes("wb\0"))
         {
             file = fopen((sbyte*)name, (sbyte*)mode);
         }
-        void* curl = curl_easy_init();
+        curl = curl_easy_init();
         curl_easy_setopt(curl, CURLoption.CURLOPT_URL, GetCString((std.CppNarrowString*)((nint)d + 12)));
         curl_easy_setopt(curl, CURLoption.CURLOPT_WRITEFUNCTION, System.Runtime.InteropServices.Marshal.GetFunctionPointerForDelegate(write).ToPointer());
         curl_easy_setopt(curl, CURLoption.CURLOPT_WRITEDATA, file);
@@ -132,7 +147,12 @@ internal partial class Module1
         }
         System.GC.KeepAlive(write);
         System.GC.KeepAlive(progress);
-        ReportDownloadProgress(callback, (long)*(double*)downloader, (long)total, speed);
+        // Only what the callback's reports don't cover: an empty download, or a last count it
+        // didn't see.
+        if (reported == 0L || (long)*(double*)downloader != reported)
+        {
+            ReportDownloadProgress(callback, (long)*(double*)downloader, (long)total, speed);
+        }
         ReportDownloadFinished(callback, (int)code);
     }
 

@@ -198,20 +198,25 @@ public unsafe class UpdaterTests
     public void DownloadWritesThePackageAndReportsIt()
     {
         byte[] package = Enumerable.Range(0, 200000).Select(i => (byte)(i * 31)).ToArray();
-        using (PackageServer server = new PackageServer(new Dictionary<string, byte[]> { { "update-package.bin", package } }))
+        using (PackageServer server = new PackageServer(new Dictionary<string, byte[]> { { "slow", package } }))
         using (Heard heard = new Heard(UpdaterSingleton.Instance()))
         {
-            server.Release.Set();
-            Updater* updater = UpdaterFor(server.Prefix + "update-package.bin");
+            // The second half is sent only once the first has been reported.
+            DownloadProgressEventHandler release = (sender, args) => server.Release.Set();
+            UpdaterSingleton.Instance().DownloadProgressHandler += release;
+            Updater* updater = UpdaterFor(server.Prefix + "slow");
             Assert.Equal(0u, Module1.RunDownloadThread(updater));
-            Assert.Equal(package, File.ReadAllBytes(Path.Combine(Path.GetTempPath(), "update-package.bin")));
-            Assert.Equal(new[] { "begin", "progress", "finished" }, heard.Events);
+            UpdaterSingleton.Instance().DownloadProgressHandler -= release;
+            Assert.Equal(package, File.ReadAllBytes(Path.Combine(Path.GetTempPath(), "slow")));
+            DownloadProgressEventArgs[] progress = heard.Args.OfType<DownloadProgressEventArgs>().ToArray();
+            Assert.True(progress.Length >= 2);
+            Assert.Equal(new[] { "begin" }.Concat(Enumerable.Repeat("progress", progress.Length)).Concat(new[] { "finished" }), heard.Events);
             Assert.Null(heard.Args[0]);
-            DownloadProgressEventArgs progress = (DownloadProgressEventArgs)heard.Args[1];
-            Assert.Equal(package.Length, progress.DownloadSize);
-            Assert.Equal(package.Length, progress.TotalSize);
-            Assert.True(progress.Speed > 0);
-            Assert.Equal(0, ((DownloadFinishedEventArgs)heard.Args[2]).ErrorCode);
+            Assert.All(progress.Zip(progress.Skip(1), (before, after) => after.DownloadSize - before.DownloadSize), growth => Assert.True(growth > 0));
+            Assert.Equal(package.Length, progress.Last().DownloadSize);
+            Assert.All(progress, each => Assert.Equal(package.Length, each.TotalSize));
+            Assert.True(progress.Last().Speed > 0);
+            Assert.Equal(0, ((DownloadFinishedEventArgs)heard.Args.Last()).ErrorCode);
             Assert.Equal(200, Module1.GetResponseCode((CDownloader*)*(int*)((nint)updater + 40)));
 
             UpdaterFor(server.Prefix + "missing.bin");
