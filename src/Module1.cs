@@ -3102,10 +3102,10 @@ internal partial class Module1
                         }
                         catch (System.OutOfMemoryException)
                         {
-                            // If the first growth throws OutOfMemoryException, a smaller
-                            // reallocation is tried. If that throws too, the outer catch leaves
+                            // If the first growth throws OutOfMemoryException, a smaller one of four
+                            // entries is tried. If that throws too, the outer catch leaves
                             // the list unchanged and the method returns -1.
-                            System.IntPtr grown = System.Runtime.InteropServices.Marshal.ReAllocHGlobal(new System.IntPtr((void*)begin), new System.IntPtr((int)(*__pexit_list_size * 4u + 8u)));
+                            System.IntPtr grown = System.Runtime.InteropServices.Marshal.ReAllocHGlobal(new System.IntPtr((void*)begin), new System.IntPtr((int)(*__pexit_list_size * 4u + 16u)));
                             end = (void**)((nint)grown.ToPointer() - (nint)begin + (nint)end);
                             begin = (void**)grown.ToPointer();
                             *__pexit_list_size = *__pexit_list_size + 4u;

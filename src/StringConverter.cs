@@ -70,10 +70,9 @@ class StringConverter
             case 65001: //utf8
                 result = Encoding.UTF8.GetString(bytes);
                 break;
-            // Code page 0 is decoded as ASCII here, so bytes above 127 do not come through
-            // unchanged.
+            // Code page 0 is the system's default code page.
             case 0:
-                result = Encoding.ASCII.GetString(bytes);
+                result = Encoding.Default.GetString(bytes);
                 break;
             default:
                 // Any code page other than 0, 65000 and 65001 throws.

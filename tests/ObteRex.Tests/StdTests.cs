@@ -28,6 +28,14 @@ public unsafe class StdTests
         Module1.Append(s, Native.NarrowString("12345678"));
         Assert.Equal(94u, s->_Myres);
         Assert.Equal("fifteen chars..!" + tail + "12345678", Native.Text(s));
+
+        // Code page 0 reads the bytes in the system's default code page.
+        byte[] local = System.Text.Encoding.Default.GetBytes("caf\u00e9 \u4e2d\u6587");
+        fixed (byte* p = local)
+        {
+            Module1.abr(s, (sbyte*)p, (uint)local.Length);
+        }
+        Assert.Equal(System.Text.Encoding.Default.GetString(local), StringConverter.ToCSharpString(s, 0u));
     }
 
     [Fact]
