@@ -877,14 +877,14 @@ internal partial class Module1
 
     internal unsafe static void DestroyStringVector(std.bv* d)
     {
-        abj(d);
+        TidyStringVector(d);
     }
 
     /// <summary>
     /// A narrow string keeps its length at offset 16 and its capacity at offset 20. With capacity
     /// 16 or more, offset 0 holds a pointer to heap characters. Otherwise up to 15 characters sit
     /// inline starting at offset 0. Every accessor here repeats this test before touching
-    /// characters, and the lengths passed to act come from offset 16, not from a terminator.
+    /// characters, and the lengths passed to CompareBytes come from offset 16, not from a terminator.
     /// </summary>
     internal unsafe static int CompareStrings(std.CppNarrowString* d, std.CppNarrowString* _Right)
     {
@@ -898,7 +898,7 @@ internal partial class Module1
         {
             p = (sbyte*)*(int*)d;
         }
-        return act(p, (uint)*(int*)((nint)d + 16), q, (uint)*(int*)((nint)_Right + 16));
+        return CompareBytes(p, (uint)*(int*)((nint)d + 16), q, (uint)*(int*)((nint)_Right + 16));
     }
 
     /// <summary>
@@ -932,7 +932,7 @@ internal partial class Module1
         {
             h = (sbyte*)*(int*)_Right;
         }
-        return aai(d, h, (uint)*(int*)((nint)_Right + 16));
+        return AppendChars(d, h, (uint)*(int*)((nint)_Right + 16));
     }
 
     /// <summary>
@@ -948,7 +948,7 @@ internal partial class Module1
             {
                 k = (sbyte*)*(int*)_Right;
             }
-            abr(d, k, (uint)*(int*)((nint)_Right + 16));
+            AssignChars(d, k, (uint)*(int*)((nint)_Right + 16));
         }
         return d;
     }
@@ -1539,7 +1539,7 @@ internal partial class Module1
 
     /// <summary>
     /// Capacity is (end of storage at +8 minus first at +0) / 24 bytes per string. This method only
-    /// grows and never shrinks. Above 178956970 elements afz is called before aga.
+    /// grows and never shrinks. Above 178956970 elements ThrowVectorTooLong is called before ReallocateStringVector.
     /// </summary>
     internal unsafe static void Reserve(std.bv* d, uint _Newcapacity)
     {
@@ -1547,15 +1547,15 @@ internal partial class Module1
         {
             if (_Newcapacity > 178956970u)
             {
-                afz();
+                ThrowVectorTooLong();
             }
-            aga(d, _Newcapacity);
+            ReallocateStringVector(d, _Newcapacity);
         }
     }
 
     /// <summary>
     /// Offset +4 is one past the last element and +8 is the end of storage. When they are equal the
-    /// vector is full, and agn takes the reallocating path. Otherwise the string is built in place
+    /// vector is full, and PushBackReallocate takes the reallocating path. Otherwise the string is built in place
     /// and the end advances by one 24-byte element.
     /// </summary>
     internal unsafe static void PushBack(std.bv* d, std.CppNarrowString* t)
@@ -1563,12 +1563,12 @@ internal partial class Module1
         uint _Size = (uint)*(int*)((nint)d + 4);
         if (*(int*)((nint)d + 8) != (int)_Size)
         {
-            aal(_Size, t);
+            ConstructStringAt(_Size, t);
             *(int*)((nint)d + 4) = *(int*)((nint)d + 4) + 24;
         }
         else
         {
-            agn(d, _Size, t);
+            PushBackReallocate(d, _Size, t);
         }
     }
 
@@ -2193,7 +2193,7 @@ internal partial class Module1
         {
             _Tmp238 = (char*)*(int*)d;
         }
-        return aln(_Tmp238, (uint)*(int*)((nint)d + 16), _Off, _Ch);
+        return FindWideChar(_Tmp238, (uint)*(int*)((nint)d + 16), _Off, _Ch);
     }
 
     /// <summary>
@@ -2325,7 +2325,7 @@ internal partial class Module1
         {
             _Tmp244 = (char*)*(int*)_Right;
         }
-        return ajk(d, _Tmp244, (uint)*(int*)((nint)_Right + 16));
+        return AssignWideChars(d, _Tmp244, (uint)*(int*)((nint)_Right + 16));
     }
 
     /// <summary>
@@ -2487,13 +2487,13 @@ internal partial class Module1
     }
 
     /// <summary>
-    /// The size at offset 4 starts at 0, and the head node made by anj is stored at offset 0.
+    /// The size at offset 4 starts at 0, and the head node made by AllocateHeadNode is stored at offset 0.
     /// </summary>
     internal unsafe static std.hl* ConstructTree(std.hl* d, std.cq* _Parg)
     {
         *(int*)d = 0;
         *(int*)((nint)d + 4) = 0;
-        *(int*)d = (int)anj(d);
+        *(int*)d = (int)AllocateHeadNode(d);
         return d;
     }
 

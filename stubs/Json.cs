@@ -116,7 +116,7 @@ internal partial class Module1
         {
             return (uint)*(int*)((nint)a + 4) < (uint)*(int*)((nint)b + 4);
         }
-        return act((sbyte*)*(int*)a, (uint)*(int*)((nint)a + 4) >> 2, (sbyte*)*(int*)b, (uint)*(int*)((nint)b + 4) >> 2) < 0;
+        return CompareBytes((sbyte*)*(int*)a, (uint)*(int*)((nint)a + 4) >> 2, (sbyte*)*(int*)b, (uint)*(int*)((nint)b + 4) >> 2) < 0;
     }
 
     /// <summary>

@@ -250,7 +250,7 @@ internal partial class Module1
     /// Compares bytes as unsigned over the shorter length; the first difference decides, and when
     /// one is a prefix of the other the shorter is less.
     /// </summary>
-    internal unsafe static int act(sbyte* left, uint leftSize, sbyte* right, uint rightSize)
+    internal unsafe static int CompareBytes(sbyte* left, uint leftSize, sbyte* right, uint rightSize)
     {
         uint count = leftSize < rightSize ? leftSize : rightSize;
         for (uint i = 0u; i < count; i++)
@@ -263,12 +263,12 @@ internal partial class Module1
         return leftSize < rightSize ? -1 : leftSize == rightSize ? 0 : 1;
     }
 
-    internal unsafe static std.CppNarrowString* aai(std.CppNarrowString* d, sbyte* p, uint n)
+    internal unsafe static std.CppNarrowString* AppendChars(std.CppNarrowString* d, sbyte* p, uint n)
     {
         return (std.CppNarrowString*)ReplaceFrom(d, *(uint*)((nint)d + 16), p, n, false);
     }
 
-    internal unsafe static std.CppNarrowString* abr(std.CppNarrowString* d, sbyte* p, uint n)
+    internal unsafe static std.CppNarrowString* AssignChars(std.CppNarrowString* d, sbyte* p, uint n)
     {
         return (std.CppNarrowString*)ReplaceFrom(d, 0u, p, n, false);
     }
@@ -276,13 +276,13 @@ internal partial class Module1
     /// <summary>
     /// Builds a copy of value in the 24 bytes at address where.
     /// </summary>
-    internal unsafe static void aal(uint where, std.CppNarrowString* value)
+    internal unsafe static void ConstructStringAt(uint where, std.CppNarrowString* value)
     {
         InitEmptyString((std.CppNarrowString*)where);
         AssignString((std.CppNarrowString*)where, value);
     }
 
-    internal unsafe static std.CppWideString* ajk(std.CppWideString* d, char* p, uint n)
+    internal unsafe static std.CppWideString* AssignWideChars(std.CppWideString* d, char* p, uint n)
     {
         return (std.CppWideString*)ReplaceFrom(d, 0u, p, n, true);
     }
@@ -364,7 +364,7 @@ internal partial class Module1
     /// <summary>
     /// The index of the first ch at or after off, or uint.MaxValue when there is none.
     /// </summary>
-    internal unsafe static uint aln(char* data, uint size, uint off, char ch)
+    internal unsafe static uint FindWideChar(char* data, uint size, uint off, char ch)
     {
         for (uint i = off; i < size; i++)
         {
@@ -380,7 +380,7 @@ internal partial class Module1
     /// Gives back each element's heap storage, then the element storage, and empties the vector. A
     /// vector with no storage is left as it is.
     /// </summary>
-    internal unsafe static void abj(std.bv* d)
+    internal unsafe static void TidyStringVector(std.bv* d)
     {
         uint first = *(uint*)d;
         if (first == 0u)
@@ -405,7 +405,7 @@ internal partial class Module1
     /// Moves the elements into new storage for capacity elements; a 24-byte copy moves a string in
     /// this layout.
     /// </summary>
-    internal unsafe static void aga(std.bv* d, uint capacity)
+    internal unsafe static void ReallocateStringVector(std.bv* d, uint capacity)
     {
         MoveStorage(d, capacity, AllocateNodes(null, capacity));
     }
@@ -414,16 +414,16 @@ internal partial class Module1
     /// PushBack on a full vector: where is the old end. The copy of value is built in the new
     /// storage before the old storage, where value may live, is given back.
     /// </summary>
-    internal unsafe static void agn(std.bv* d, uint where, std.CppNarrowString* value)
+    internal unsafe static void PushBackReallocate(std.bv* d, uint where, std.CppNarrowString* value)
     {
         uint size = (uint)((*(int*)((nint)d + 4) - *(int*)d) / 24);
         if (size == 178956970u)
         {
-            afz();
+            ThrowVectorTooLong();
         }
         uint capacity = CalculateGrowth(d, size + 1u);
         std.CppNarrowString* storage = AllocateNodes(null, capacity);
-        aal((uint)storage + (where - *(uint*)d), value);
+        ConstructStringAt((uint)storage + (where - *(uint*)d), value);
         MoveStorage(d, capacity, storage);
         *(int*)((nint)d + 4) = *(int*)((nint)d + 4) + 24;
     }
@@ -442,7 +442,7 @@ internal partial class Module1
         *(int*)((nint)d + 8) = (int)storage + (int)(capacity * 24u);
     }
 
-    internal static void afz()
+    internal static void ThrowVectorTooLong()
     {
         unsafe
         {
@@ -469,7 +469,7 @@ internal partial class Module1
     /// The head node of an empty tree: left, parent and right point at itself, colour black, nil
     /// flag set.
     /// </summary>
-    internal unsafe static std.hp* anj(std.hl* d)
+    internal unsafe static std.hp* AllocateHeadNode(std.hl* d)
     {
         std.hp* head = AllocateTreeNodes(null, 1u);
         *(int*)head = (int)head;

@@ -27,7 +27,7 @@ internal static unsafe class Program
         byte[] url = Encoding.UTF8.GetBytes(args[0]);
         fixed (byte* p = url)
         {
-            Module1.abr((std.CppNarrowString*)((nint)native + 12), (sbyte*)p, (uint)url.Length);
+            Module1.AssignChars((std.CppNarrowString*)((nint)native + 12), (sbyte*)p, (uint)url.Length);
         }
         Module1.RunDownloadThread(native);
         Console.WriteLine("response code: " + Module1.GetResponseCode((CDownloader*)*(int*)((nint)native + 40)));

@@ -17,7 +17,7 @@ internal static unsafe class Native
         byte[] bytes = Encoding.UTF8.GetBytes(text);
         fixed (byte* p = bytes)
         {
-            Module1.abr(s, (sbyte*)p, (uint)bytes.Length);
+            Module1.AssignChars(s, (sbyte*)p, (uint)bytes.Length);
         }
         return s;
     }
@@ -28,7 +28,7 @@ internal static unsafe class Native
         Module1.InitEmptyWideString(s);
         fixed (char* p = text)
         {
-            Module1.ajk(s, p, (uint)text.Length);
+            Module1.AssignWideChars(s, p, (uint)text.Length);
         }
         return s;
     }

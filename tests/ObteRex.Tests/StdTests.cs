@@ -33,7 +33,7 @@ public unsafe class StdTests
         byte[] local = System.Text.Encoding.Default.GetBytes("caf\u00e9 \u4e2d\u6587");
         fixed (byte* p = local)
         {
-            Module1.abr(s, (sbyte*)p, (uint)local.Length);
+            Module1.AssignChars(s, (sbyte*)p, (uint)local.Length);
         }
         Assert.Equal(System.Text.Encoding.Default.GetString(local), StringConverter.ToCSharpString(s, 0u));
     }
