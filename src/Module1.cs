@@ -1270,13 +1270,13 @@ internal partial class Module1
         uint _Tmp1 = (uint)*(int*)((nint)other + 4);
         uint _Tmp3 = (uint)*(int*)other;
         sbyte* _Tmp5;
-        // New storage is made through ads only when the policy bits are nonzero and a pointer
+        // New storage is made through DuplicateStringValue only when the policy bits are nonzero and a pointer
         // exists. Otherwise the copy shares the same pointer.
         if ((_Tmp1 & 3u) != 0u && _Tmp3 != 0u)
         {
             // _Tmp1 >> 2 is the length. For example, an offset-4 word of 0x15 means length 5 with
             // policy bits 1.
-            _Tmp5 = ads((sbyte*)_Tmp3, _Tmp1 >> 2);
+            _Tmp5 = DuplicateStringValue((sbyte*)_Tmp3, _Tmp1 >> 2);
         }
         else
         {
@@ -1344,7 +1344,7 @@ internal partial class Module1
 
     internal unsafe static Json.Value* ConstructValue(Json.Value* d, std.CppNarrowString* value)
     {
-        // Marked allocated because the payload becomes the pointer to new storage returned by adt.
+        // Marked allocated because the payload becomes the pointer to new storage returned by DuplicateAndPrefixStringValue.
         InitValue(d, Json.ValueType.stringValue, true);
         uint _W = (uint)*(int*)((nint)value + 16);
         sbyte* _Tmp9 = (sbyte*)value;
@@ -1352,7 +1352,7 @@ internal partial class Module1
         {
             _Tmp9 = (sbyte*)*(int*)value;
         }
-        *(int*)d = (int)adt(_Tmp9, _W);
+        *(int*)d = (int)DuplicateAndPrefixStringValue(_Tmp9, _W);
         return d;
     }
 
@@ -1366,33 +1366,33 @@ internal partial class Module1
     [System.Runtime.CompilerServices.SpecialName]
     internal unsafe static Json.Value* ConstructValue(Json.Value* d, Json.Value* other)
     {
-        afa(d, other);
-        afc(d, other);
+        CopyPayload(d, other);
+        CopyMeta(d, other);
         return d;
     }
 
     /// <summary>
-    /// Order: afb runs first, then the comments array (3 entries) is released if present, and last
+    /// Order: ReleasePayload runs first, then the comments array (3 entries) is released if present, and last
     /// the 8-byte payload is zeroed.
     /// </summary>
     internal unsafe static void Clear(Json.Value* d)
     {
-        afb(d);
+        ReleasePayload(d);
         Json.Value.CommentInfo* _Ptr_container3 = (Json.Value.CommentInfo*)*(int*)((nint)d + 12);
         if (_Ptr_container3 != null)
         {
-            aep(_Ptr_container3, 3u);
+            DeleteCommentInfos(_Ptr_container3, 3u);
         }
         *(long*)d = 0L;
     }
 
     /// <summary>
-    /// After aer, the comments pointer and the offsets at 16 and 20 are exchanged field by field,
+    /// After SwapPayload, the comments pointer and the offsets at 16 and 20 are exchanged field by field,
     /// so each value keeps its own metadata after the swap.
     /// </summary>
     internal unsafe static void SwapWith(Json.Value* d, Json.Value* other)
     {
-        aer(d, other);
+        SwapPayload(d, other);
         int _Age;
         int _Tmp14;
         int s = *(int*)((nint)d + 12);
@@ -1430,7 +1430,7 @@ internal partial class Module1
     }
 
     /// <summary>
-    /// A missing key yields whatever ado() returns, not null. FindMember is the variant that passes
+    /// A missing key yields whatever NullSingleton() returns, not null. FindMember is the variant that passes
     /// the lookup result back unchanged.
     /// </summary>
     internal unsafe static Json.Value* GetMember(Json.Value* d, sbyte* key)
@@ -1443,10 +1443,10 @@ internal partial class Module1
         // The key length runs to the first NUL, so these char* overloads cannot match keys
         // containing NUL. The string overloads use the stored length instead.
         int _Count = (int)(t - key);
-        Json.Value* _Tmp31 = afe(d, key, key + _Count);
+        Json.Value* _Tmp31 = FindKey(d, key, key + _Count);
         if (_Tmp31 == null)
         {
-            return ado();
+            return NullSingleton();
         }
         return _Tmp31;
     }
@@ -1459,7 +1459,7 @@ internal partial class Module1
             t++;
         }
         int _Count = (int)(t - key);
-        return afe(d, key, key + _Count);
+        return FindKey(d, key, key + _Count);
     }
 
     internal unsafe static Json.Value* GetMember(Json.Value* d, std.CppNarrowString* key)
@@ -1470,7 +1470,7 @@ internal partial class Module1
             t = (sbyte*)*(int*)key;
         }
         uint _Count = (uint)*(int*)((nint)key + 16);
-        return afe(d, t, t + (int)_Count);
+        return FindKey(d, t, t + (int)_Count);
     }
 
     [return: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)]
@@ -1482,7 +1482,7 @@ internal partial class Module1
             t++;
         }
         int _Count = (int)(t - key);
-        return afe(d, key, key + _Count) != null;
+        return FindKey(d, key, key + _Count) != null;
     }
 
     [return: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)]
@@ -1494,7 +1494,7 @@ internal partial class Module1
             t = (sbyte*)*(int*)key;
         }
         uint _Count = (uint)*(int*)((nint)key + 16);
-        return afe(d, t, t + (int)_Count) != null;
+        return FindKey(d, t, t + (int)_Count) != null;
     }
 
     [return: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)]
@@ -1524,7 +1524,7 @@ internal partial class Module1
         {
             _Tmp76 = (sbyte*)*(int*)comment;
         }
-        afl(d, _Tmp76, _Count, placement);
+        SetCommentText(d, _Tmp76, _Count, placement);
     }
 
     internal unsafe static void SetOffsetStart(Json.Value* d, int start)
@@ -1645,7 +1645,7 @@ internal partial class Module1
         std.ff* _Tmp83 = (std.ff*)*(int*)((nint)t + 4);
         while (*(sbyte*)((nint)_Tmp83 + 13) == 0)
         {
-            if (ael((Json.Value.CZString*)((nint)_Tmp83 + 16), _Keyval))
+            if (CZStringLess((Json.Value.CZString*)((nint)_Tmp83 + 16), _Keyval))
             {
                 _Tmp83 = (std.ff*)*(int*)((nint)_Tmp83 + 8);
             }

@@ -76,7 +76,7 @@ internal partial class Module1
     /// <summary>
     /// The one shared null value, created once on the native heap.
     /// </summary>
-    internal unsafe static Json.Value* ado()
+    internal unsafe static Json.Value* NullSingleton()
     {
         return (Json.Value*)NullValue.Value;
     }
@@ -84,7 +84,7 @@ internal partial class Module1
     /// <summary>
     /// A malloc'd copy of the length bytes at p, then a NUL.
     /// </summary>
-    internal unsafe static sbyte* ads(sbyte* p, uint length)
+    internal unsafe static sbyte* DuplicateStringValue(sbyte* p, uint length)
     {
         sbyte* copy = (sbyte*)malloc(length + 1u);
         System.Buffer.MemoryCopy(p, copy, length, length);
@@ -96,7 +96,7 @@ internal partial class Module1
     /// A string value's payload: a malloc'd block holding the length as a 4-byte uint, then the
     /// bytes, then a NUL.
     /// </summary>
-    internal unsafe static sbyte* adt(sbyte* p, uint length)
+    internal unsafe static sbyte* DuplicateAndPrefixStringValue(sbyte* p, uint length)
     {
         sbyte* block = (sbyte*)malloc(length + 5u);
         *(uint*)block = length;
@@ -110,7 +110,7 @@ internal partial class Module1
     /// unsigned, over the shorter length, then the shorter first.
     /// </summary>
     [return: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)]
-    internal unsafe static bool ael(Json.Value.CZString* a, Json.Value.CZString* b)
+    internal unsafe static bool CZStringLess(Json.Value.CZString* a, Json.Value.CZString* b)
     {
         if (*(int*)a == 0)
         {
@@ -122,7 +122,7 @@ internal partial class Module1
     /// <summary>
     /// Frees each comment slot's text, then the slot array.
     /// </summary>
-    internal unsafe static void aep(Json.Value.CommentInfo* comments, uint count)
+    internal unsafe static void DeleteCommentInfos(Json.Value.CommentInfo* comments, uint count)
     {
         for (uint i = 0u; i < count; i++)
         {
@@ -134,7 +134,7 @@ internal partial class Module1
     /// <summary>
     /// Exchanges the 8-byte payloads and the type byte with the allocated bit.
     /// </summary>
-    internal unsafe static void aer(Json.Value* a, Json.Value* b)
+    internal unsafe static void SwapPayload(Json.Value* a, Json.Value* b)
     {
         long payload = *(long*)a;
         *(long*)a = *(long*)b;
@@ -149,7 +149,7 @@ internal partial class Module1
     /// d takes other's type and payload: an allocated string is duplicated, an unallocated one
     /// shared; an array or object gets its own map holding a copy of every node.
     /// </summary>
-    internal unsafe static void afa(Json.Value* d, Json.Value* other)
+    internal unsafe static void CopyPayload(Json.Value* d, Json.Value* other)
     {
         bool allocated = (*(int*)((nint)other + 8) & 256) != 0;
         Json.ValueType type = GetValueKind(other);
@@ -158,7 +158,7 @@ internal partial class Module1
         if (type == Json.ValueType.stringValue && allocated)
         {
             sbyte* text = (sbyte*)*(int*)other;
-            *(int*)d = (int)adt(text + 4, *(uint*)text);
+            *(int*)d = (int)DuplicateAndPrefixStringValue(text + 4, *(uint*)text);
         }
         else if (type == Json.ValueType.arrayValue || type == Json.ValueType.objectValue)
         {
@@ -209,7 +209,7 @@ internal partial class Module1
     /// Gives back what the payload owns: an allocated string's block, or an array's or object's
     /// map with every node, its head and the map itself.
     /// </summary>
-    internal unsafe static void afb(Json.Value* d)
+    internal unsafe static void ReleasePayload(Json.Value* d)
     {
         Json.ValueType type = GetValueKind(d);
         if (type == Json.ValueType.stringValue && (*(int*)((nint)d + 8) & 256) != 0)
@@ -241,7 +241,7 @@ internal partial class Module1
     /// d gets its own copy of other's comments (a new slot array only when other has one) and
     /// other's start and limit.
     /// </summary>
-    internal unsafe static void afc(Json.Value* d, Json.Value* other)
+    internal unsafe static void CopyMeta(Json.Value* d, Json.Value* other)
     {
         Json.Value.CommentInfo* comments = (Json.Value.CommentInfo*)*(int*)((nint)other + 12);
         Json.Value.CommentInfo* copy = null;
@@ -260,7 +260,7 @@ internal partial class Module1
                 {
                     length++;
                 }
-                *(int*)(copy + i) = (int)ads(text, length);
+                *(int*)(copy + i) = (int)DuplicateStringValue(text, length);
             }
         }
         *(int*)((nint)d + 12) = (int)copy;
@@ -282,7 +282,7 @@ internal partial class Module1
     /// Looks up the member named by [begin, end): only an object has members. The key is a
     /// CZString over the bytes with noDuplication; null when no node holds that key.
     /// </summary>
-    internal unsafe static Json.Value* afe(Json.Value* d, sbyte* begin, sbyte* end)
+    internal unsafe static Json.Value* FindKey(Json.Value* d, sbyte* begin, sbyte* end)
     {
         if (GetValueKind(d) != Json.ValueType.objectValue)
         {
@@ -291,7 +291,7 @@ internal partial class Module1
         long key = (uint)begin | (long)((uint)(end - begin) << 2 | (uint)Json.Value.CZString.DuplicationPolicy.noDuplication) << 32;
         std.ez* map = (std.ez*)*(int*)d;
         std.ff* node = LowerBound(map, (Json.Value.CZString*)&key);
-        if ((int)node == *(int*)map || ael((Json.Value.CZString*)&key, (Json.Value.CZString*)((nint)node + 16)))
+        if ((int)node == *(int*)map || CZStringLess((Json.Value.CZString*)&key, (Json.Value.CZString*)((nint)node + 16)))
         {
             return null;
         }
@@ -302,7 +302,7 @@ internal partial class Module1
     /// Stores a copy of the length bytes at text as the comment for placement, freeing the old
     /// one; the slot array is made on first use.
     /// </summary>
-    internal unsafe static void afl(Json.Value* d, sbyte* text, uint length, Json.CommentPlacement placement)
+    internal unsafe static void SetCommentText(Json.Value* d, sbyte* text, uint length, Json.CommentPlacement placement)
     {
         if (*(int*)((nint)d + 12) == 0)
         {
@@ -310,6 +310,6 @@ internal partial class Module1
         }
         Json.Value.CommentInfo* slot = (Json.Value.CommentInfo*)*(int*)((nint)d + 12) + (int)placement;
         FreeCommentBlock(slot);
-        *(int*)slot = (int)ads(text, length);
+        *(int*)slot = (int)DuplicateStringValue(text, length);
     }
 }

@@ -188,7 +188,7 @@ public unsafe class JsonTests
             Assert.False(Module1.IsMember(v, Native.CString(missing)));
             Assert.True(Module1.FindMember(v, Native.CString(missing)) == null);
             Json.Value* nullValue = Module1.GetMember(v, Native.CString(missing));
-            Assert.True(nullValue == Module1.ado());
+            Assert.True(nullValue == Module1.NullSingleton());
             Assert.Equal(Json.ValueType.nullValue, Module1.GetValueKind(nullValue));
         }
 
