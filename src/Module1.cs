@@ -1730,13 +1730,13 @@ internal partial class Module1
         switch (*(int*)AlgInfo)
         {
             case 1:
-                return ahw(AlgInfo, CipherTxt, CipherTxtLen, PlainTxt, PlainTxtLen);
+                return ECB_DecUpdate(AlgInfo, CipherTxt, CipherTxtLen, PlainTxt, PlainTxtLen);
             case 2:
-                return ahx(AlgInfo, CipherTxt, CipherTxtLen, PlainTxt, PlainTxtLen);
+                return CBC_DecUpdate(AlgInfo, CipherTxt, CipherTxtLen, PlainTxt, PlainTxtLen);
             case 3:
-                return ahy(AlgInfo, CipherTxt, CipherTxtLen, PlainTxt, PlainTxtLen);
+                return OFB_DecUpdate(AlgInfo, CipherTxt, CipherTxtLen, PlainTxt, PlainTxtLen);
             case 4:
-                return ahz(AlgInfo, CipherTxt, CipherTxtLen, PlainTxt, PlainTxtLen);
+                return CFB_DecUpdate(AlgInfo, CipherTxt, CipherTxtLen, PlainTxt, PlainTxtLen);
             default:
                 return 4097u;
         }

@@ -51,22 +51,22 @@ internal partial class Module1
         Marshal.Copy(data, 0, (System.IntPtr)block, 16);
     }
 
-    internal unsafe static uint ahw(AES_ALG_INFO* AlgInfo, byte* CipherTxt, uint CipherTxtLen, byte* PlainTxt, uint* PlainTxtLen)
+    internal unsafe static uint ECB_DecUpdate(AES_ALG_INFO* AlgInfo, byte* CipherTxt, uint CipherTxtLen, byte* PlainTxt, uint* PlainTxtLen)
     {
         return DecryptHeldBlocks(AlgInfo, CipherTxt, CipherTxtLen, PlainTxt, PlainTxtLen);
     }
 
-    internal unsafe static uint ahx(AES_ALG_INFO* AlgInfo, byte* CipherTxt, uint CipherTxtLen, byte* PlainTxt, uint* PlainTxtLen)
+    internal unsafe static uint CBC_DecUpdate(AES_ALG_INFO* AlgInfo, byte* CipherTxt, uint CipherTxtLen, byte* PlainTxt, uint* PlainTxtLen)
     {
         return DecryptHeldBlocks(AlgInfo, CipherTxt, CipherTxtLen, PlainTxt, PlainTxtLen);
     }
 
-    internal unsafe static uint ahy(AES_ALG_INFO* AlgInfo, byte* CipherTxt, uint CipherTxtLen, byte* PlainTxt, uint* PlainTxtLen)
+    internal unsafe static uint OFB_DecUpdate(AES_ALG_INFO* AlgInfo, byte* CipherTxt, uint CipherTxtLen, byte* PlainTxt, uint* PlainTxtLen)
     {
         return DecryptHeldBlocks(AlgInfo, CipherTxt, CipherTxtLen, PlainTxt, PlainTxtLen);
     }
 
-    internal unsafe static uint ahz(AES_ALG_INFO* AlgInfo, byte* CipherTxt, uint CipherTxtLen, byte* PlainTxt, uint* PlainTxtLen)
+    internal unsafe static uint CFB_DecUpdate(AES_ALG_INFO* AlgInfo, byte* CipherTxt, uint CipherTxtLen, byte* PlainTxt, uint* PlainTxtLen)
     {
         return DecryptHeldBlocks(AlgInfo, CipherTxt, CipherTxtLen, PlainTxt, PlainTxtLen);
     }
