@@ -2046,7 +2046,7 @@ internal partial class Module1
     {
         // The cancel flag is tested first, so a cancel takes effect even before the server has
         // reported a size.
-        if (rw)
+        if (DownloadCancelled)
         {
             return uint.MaxValue;
         }
@@ -2069,12 +2069,12 @@ internal partial class Module1
     }
 
     /// <summary>
-    /// Sets the static flag rw and ignores d, so it applies to any transfer whose progress callback
-    /// reads rw. The abort happens on libcurl's next progress call, not at once.
+    /// Sets the static flag DownloadCancelled and ignores d, so it applies to any transfer whose progress callback
+    /// reads DownloadCancelled. The abort happens on libcurl's next progress call, not at once.
     /// </summary>
     internal unsafe static int CancelDownload(CDownloader* d)
     {
-        rw = true;
+        DownloadCancelled = true;
         return 1;
     }
 
@@ -2167,7 +2167,7 @@ internal partial class Module1
 
     internal unsafe static ObteRex.IUpdaterManager* GetUpdaterManager()
     {
-        return (ObteRex.IUpdaterManager*)ame();
+        return (ObteRex.IUpdaterManager*)GetUpdater();
     }
 
     internal unsafe static void ReleaseLocaleFacets(std.gr* d)
@@ -2418,12 +2418,12 @@ internal partial class Module1
         {
             return 0u;
         }
-        amn((Updater*)lpParam);
+        DownloadPackage((Updater*)lpParam);
         return 0u;
     }
 
     /// <summary>
-    /// The status code at offset 8 goes back to -1 only after aml returns, so ProcessUpdaterStatus
+    /// The status code at offset 8 goes back to -1 only after InstallPackage returns, so ProcessUpdaterStatus
     /// ignores it from then on.
     /// </summary>
     internal unsafe static uint RunInstallThread(void* lpParam)
@@ -2432,7 +2432,7 @@ internal partial class Module1
         {
             return 0u;
         }
-        aml((Updater*)lpParam);
+        InstallPackage((Updater*)lpParam);
         *(int*)((nint)lpParam + 8) = -1;
         return 0u;
     }

@@ -39,7 +39,7 @@ internal partial class Module1
     /// <summary>
     /// The cancel flag that the download's progress callback reads.
     /// </summary>
-    internal static bool rw;
+    internal static bool DownloadCancelled;
 
     [System.Runtime.InteropServices.DllImport("libcurl")]
     [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Unmanaged | System.Runtime.CompilerServices.MethodImplOptions.PreserveSig)]
@@ -62,7 +62,7 @@ internal partial class Module1
     /// <summary>
     /// The process's one native Updater, created on first call.
     /// </summary>
-    internal unsafe static Updater* ame()
+    internal unsafe static Updater* GetUpdater()
     {
         return (Updater*)ProcessUpdater.Value;
     }
@@ -95,11 +95,11 @@ internal partial class Module1
     /// The download thread's work: downloads the package named by the package URL into the temp
     /// folder with libcurl and reports begin, progress and finished (the CURLcode, 0 on success).
     /// </summary>
-    internal unsafe static void amn(Updater* d)
+    internal unsafe static void DownloadPackage(Updater* d)
     {
         UpdaterCallback* callback = (UpdaterCallback*)*(int*)((nint)d + 4);
         ReportDownloadBegin(callback);
-        rw = false;
+        DownloadCancelled = false;
         CDownloader* downloader = (CDownloader*)*(int*)((nint)d + 40);
         *(double*)downloader = 0d;
         WriteFunction write = WriteDownloadData;
@@ -160,7 +160,7 @@ internal partial class Module1
     /// The install thread's work: starts the downloaded package, then tells the application to
     /// exit so the installer can replace it. A package that can't be started reports no exit.
     /// </summary>
-    internal unsafe static void aml(Updater* d)
+    internal unsafe static void InstallPackage(Updater* d)
     {
         UpdaterCallback* callback = (UpdaterCallback*)*(int*)((nint)d + 4);
         ReportInstallWillRelaunch(callback);
