@@ -871,7 +871,7 @@ internal partial class Module1
     internal unsafe static void ReleaseErrors(std.bw* d)
     {
         std.bw* thiss = (std.bw*)((nint)d + 80);
-        aan(thiss);
+        DestroyIos(thiss);
         DestroyStringHandle((std.StringHandle*)thiss);
     }
 
@@ -2173,7 +2173,7 @@ internal partial class Module1
     internal unsafe static void ReleaseLocaleFacets(std.gr* d)
     {
         std.gr* thiss = (std.gr*)((nint)d + 112);
-        akj(thiss);
+        DestroyStreamIos(thiss);
         DestroyStringHandle((std.StringHandle*)thiss);
     }
 
@@ -2203,7 +2203,7 @@ internal partial class Module1
     /// </summary>
     internal unsafe static void InitStreamBuf(std.gs* d, std.locale* _Loc)
     {
-        std.cb* _Cvt = alo(_Loc);
+        std.cb* _Cvt = UseCodecvtFacet(_Loc);
         if (AlwaysNoConversion((std.codecvt_base*)_Cvt))
         {
             *(int*)((nint)d + 56) = 0;
@@ -2217,7 +2217,7 @@ internal partial class Module1
 
     /// <summary>
     /// In the MSVC C runtime setvbuf mode 4 is _IONBF and 0 is _IOFBF, so a null buffer with count
-    /// 0 means unbuffered. The pointers are reset through alg only on success. With no open file,
+    /// 0 means unbuffered. The pointers are reset through InitFileBuffer only on success. With no open file,
     /// or if setvbuf fails, the result is null.
     /// </summary>
     internal unsafe static std.FileHandle* SetStreamBuffer(std.gs* d, sbyte* _Buffer, long _Count)
@@ -2228,7 +2228,7 @@ internal partial class Module1
             int _Mode = _Buffer == null && _Count == 0L ? 4 : 0;
             if (setvbuf((_iobuf*)_File_handle, _Buffer, _Mode, (uint)_Count) == 0)
             {
-                alg(d, (_iobuf*)*(int*)((nint)d + 76), std.gs._Initfl._Openfl);
+                InitFileBuffer(d, (_iobuf*)*(int*)((nint)d + 76), std.gs._Initfl._Openfl);
                 return (std.FileHandle*)d;
             }
         }

@@ -96,7 +96,7 @@ internal partial class Module1
     /// <summary>
     /// The locale's char-to-char conversion facet: one object on the native heap.
     /// </summary>
-    internal unsafe static std.cb* alo(std.locale* loc)
+    internal unsafe static std.cb* UseCodecvtFacet(std.locale* loc)
     {
         return (std.cb*)CharConversionFacet.Value;
     }
@@ -115,7 +115,7 @@ internal partial class Module1
     /// basic_filebuf's init for a file: fresh buffer pointers, the file kept at +76 and the saved
     /// get area at +80/+84 cleared.
     /// </summary>
-    internal unsafe static void alg(std.gs* d, _iobuf* file, std.gs._Initfl mode)
+    internal unsafe static void InitFileBuffer(std.gs* d, _iobuf* file, std.gs._Initfl mode)
     {
         InitBufferPointers((std.FileHandle*)d);
         *(int*)((nint)d + 76) = (int)file;
@@ -125,13 +125,13 @@ internal partial class Module1
 
     /// <summary>
     /// basic_ios's destructor. This stand-in gives the object nothing to own, so it releases
-    /// nothing; the same holds for akj and DestroyStringHandle (ios_base's destructor).
+    /// nothing; the same holds for DestroyStreamIos and DestroyStringHandle (ios_base's destructor).
     /// </summary>
-    internal unsafe static void aan(std.bw* d)
+    internal unsafe static void DestroyIos(std.bw* d)
     {
     }
 
-    internal unsafe static void akj(std.gr* d)
+    internal unsafe static void DestroyStreamIos(std.gr* d)
     {
     }
 

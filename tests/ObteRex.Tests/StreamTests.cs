@@ -55,7 +55,7 @@ public unsafe class StreamTests
         std.gs* d = FileBuffer("abc", 0);
         sbyte* text = Module1.GetGetBase((std.FileHandle*)d);
         *(int*)((nint)d + 76) = (int)OpenFile("xyz", "r");
-        *(int*)((nint)d + 56) = (int)Module1.alo(null);
+        *(int*)((nint)d + 56) = (int)Module1.UseCodecvtFacet(null);
 
         Assert.Equal('r', Module1.PutbackChar(d, 'r'));
         Assert.True(Module1.GetGetNext((std.FileHandle*)d) == (sbyte*)((nint)d + 60));
