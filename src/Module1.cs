@@ -2694,13 +2694,13 @@ internal partial class Module1
     [return: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)]
     internal static bool NeedsInitialization()
     {
-        return apb() && !wz || apc() && !xg && __scrt_current_native_startup_state == __scrt_native_startup_state.uninitialized;
+        return HasPerProcess() && !PerProcessInitialized || HasNative() && !NativeInitialized && __scrt_current_native_startup_state == __scrt_native_startup_state.uninitialized;
     }
 
     [return: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)]
     internal static bool IsInitialized()
     {
-        return wx;
+        return AppDomainInitialized;
     }
 
     internal static void ResetPendingCount()
@@ -2742,7 +2742,7 @@ internal partial class Module1
     internal unsafe static void OnDefaultAppDomainInitFailed(b.LanguageSupport* d)
     {
         SetHandleTarget((ie*)d, "The C++ module failed to load while attempting to initialize the default appdomain.\n");
-        apf();
+        InitializeDefaultDomain();
     }
 
     [System.Security.SecurityCritical]
@@ -2760,7 +2760,7 @@ internal partial class Module1
     }
 
     /// <summary>
-    /// Runs the exit callbacks first. The C runtime is shut down through _cexit only if xd is set.
+    /// Runs the exit callbacks first. The C runtime is shut down through _cexit only if NativeInitializedByStart is set.
     /// The startup state then returns to uninitialized, so a later load sees the module as not
     /// started.
     /// </summary>
@@ -2768,14 +2768,14 @@ internal partial class Module1
     internal unsafe static int ShutdownRuntime(void* cookie)
     {
         _exit_callback();
-        wz = false;
-        if (xd)
+        PerProcessInitialized = false;
+        if (NativeInitializedByStart)
         {
             _cexit();
             __scrt_current_native_startup_state = __scrt_native_startup_state.uninitialized;
-            xd = false;
+            NativeInitializedByStart = false;
         }
-        xg = false;
+        NativeInitialized = false;
         return 0;
     }
 
@@ -2790,19 +2790,19 @@ internal partial class Module1
     {
         if (PendingCount != 0 && System.Threading.Interlocked.Exchange(ref ExitGuard, 1) == 0)
         {
-            // The decrement is captured before the callbacks run. Only the caller that takes xa to
-            // 0 goes on to apw.
-            bool last = System.Threading.Interlocked.Decrement(ref xa) == 0;
+            // The decrement is captured before the callbacks run. Only the caller that takes AppDomainCount to
+            // 0 goes on to UninitializeDefaultDomain.
+            bool last = System.Threading.Interlocked.Decrement(ref AppDomainCount) == 0;
             RunAppExitCallback();
             if (last)
             {
-                apw();
+                UninitializeDefaultDomain();
             }
         }
     }
 
     /// <summary>
-    /// Undoes the xa increment after a failed load. If cleanup itself throws, both exceptions are
+    /// Undoes the AppDomainCount increment after a failed load. If cleanup itself throws, both exceptions are
     /// wrapped together so the original cause is not lost.
     /// </summary>
     [System.Runtime.ConstrainedExecution.ReliabilityContract(System.Runtime.ConstrainedExecution.Consistency.WillNotCorruptState, System.Runtime.ConstrainedExecution.Cer.Success)]
@@ -2812,11 +2812,11 @@ internal partial class Module1
     {
         try
         {
-            bool last = System.Threading.Interlocked.Decrement(ref xa) == 0;
+            bool last = System.Threading.Interlocked.Decrement(ref AppDomainCount) == 0;
             RunAppExitCallback();
             if (last)
             {
-                apw();
+                UninitializeDefaultDomain();
             }
         }
         catch (System.Exception nested)
@@ -2865,10 +2865,10 @@ internal partial class Module1
             }
             finally
             {
-                System.Threading.Interlocked.Increment(ref xa);
+                System.Threading.Interlocked.Increment(ref AppDomainCount);
                 incremented = true;
             }
-            apt(d);
+            RunLanguageSupportSteps(d);
         }
         catch (System.Exception e)
         {
@@ -2951,7 +2951,7 @@ internal partial class Module1
     internal unsafe static void SetStateObject(object value)
     {
         StateHandle = null;
-        aqi(value);
+        AllocateStateHandle(value);
     }
 
     [System.Security.SecurityCritical]
@@ -2959,7 +2959,7 @@ internal partial class Module1
     [return: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)]
     internal static bool HasStateObject()
     {
-        return aqj() != null;
+        return GetStateLock() != null;
     }
 
     /// <summary>
@@ -2979,7 +2979,7 @@ internal partial class Module1
     }
 
     /// <summary>
-    /// When the depth returns to 0, aqk is called.
+    /// When the depth returns to 0, FreeStateHandle is called.
     /// </summary>
     [System.Security.SecurityCritical]
     [System.Diagnostics.DebuggerStepThrough]
@@ -2988,7 +2988,7 @@ internal partial class Module1
         StartupDepth = StartupDepth - 1;
         if (StartupDepth == 0)
         {
-            aqk();
+            FreeStateHandle();
         }
     }
 
@@ -2996,14 +2996,14 @@ internal partial class Module1
     [System.Security.SecurityCritical]
     internal static void EnterStateLock()
     {
-        System.Threading.Monitor.Enter(aqj());
+        System.Threading.Monitor.Enter(GetStateLock());
     }
 
     [System.Diagnostics.DebuggerStepThrough]
     [System.Security.SecurityCritical]
     internal static void ExitStateLock()
     {
-        System.Threading.Monitor.Exit(aqj());
+        System.Threading.Monitor.Exit(GetStateLock());
     }
 
     /// <summary>
@@ -3145,8 +3145,8 @@ internal partial class Module1
         if (EnterStartup())
         {
             System.IntPtr d = System.Runtime.InteropServices.Marshal.AllocHGlobal(128);
-            xq = (delegate*<void>*)EncodePointer(d.ToPointer());
-            xu = xq;
+            __onexitbegin_m = (delegate*<void>*)EncodePointer(d.ToPointer());
+            __onexitend_m = __onexitbegin_m;
             AtExitCapacity = 32u;
             result = 1;
         }
@@ -3173,11 +3173,11 @@ internal partial class Module1
 
     internal unsafe static void RegisterAtExit()
     {
-        _atexit_m((delegate*<void>)(&aqv));
+        _atexit_m((delegate*<void>)(&FreeFacetNodes));
     }
 
     /// <summary>
-    /// Pushes a facet onto the head of the list in xx: next pointer at offset 0, facet at 4. If the
+    /// Pushes a facet onto the head of the list in FacetListHead: next pointer at offset 0, facet at 4. If the
     /// try does not complete, finally deletes the node so it is not leaked.
     /// </summary>
     internal unsafe static void AddFacetNode(std._Facet_base* _This)
@@ -3189,7 +3189,7 @@ internal partial class Module1
         {
             if (node != null)
             {
-                *(int*)node = (int)xx;
+                *(int*)node = (int)FacetListHead;
                 *(int*)((nint)node + 4) = (int)_This;
                 result = node;
             }
@@ -3206,7 +3206,7 @@ internal partial class Module1
                 delete((void*)node, 8u);
             }
         }
-        xx = result;
+        FacetListHead = result;
     }
 
     [System.Diagnostics.DebuggerStepThrough]

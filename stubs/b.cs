@@ -82,23 +82,23 @@ internal partial class Module1
     /// <summary>
     /// How many app domains have loaded the module.
     /// </summary>
-    internal static int xa;
+    internal static int AppDomainCount;
     /// <summary>
     /// This domain's part is initialised (IsInitialized).
     /// </summary>
-    internal static bool wx;
+    internal static bool AppDomainInitialized;
     /// <summary>
     /// The per-process part is initialised.
     /// </summary>
-    internal static bool wz;
+    internal static bool PerProcessInitialized;
     /// <summary>
     /// The native part is initialised.
     /// </summary>
-    internal static bool xg;
+    internal static bool NativeInitialized;
     /// <summary>
     /// The native part was initialised by this module's start, so ShutdownRuntime runs _cexit.
     /// </summary>
-    internal static bool xd;
+    internal static bool NativeInitializedByStart;
     internal static __scrt_native_startup_state __scrt_current_native_startup_state;
     /// <summary>
     /// The DllMain reason; "not set" until a DllMain runs, which none does here.
@@ -108,28 +108,28 @@ internal partial class Module1
     /// The process at-exit list: encoded begin, encoded end, capacity in entries. Like the
     /// app-domain list's, they are typed void*: Mono can't load a pointer to a function pointer.
     /// </summary>
-    internal unsafe static void* xq;
-    internal unsafe static void* xu;
+    internal unsafe static void* __onexitbegin_m;
+    internal unsafe static void* __onexitend_m;
     internal static uint AtExitCapacity;
     /// <summary>
     /// The head of the facet list AddFacetNode pushes onto.
     /// </summary>
-    internal unsafe static std._Fac_node* xx;
+    internal unsafe static std._Fac_node* FacetListHead;
 
     /// <summary>
     /// Keeps a GC handle to the state lock object in StateHandle.
     /// </summary>
-    internal unsafe static void aqi(object value)
+    internal unsafe static void AllocateStateHandle(object value)
     {
         StateHandle = System.Runtime.InteropServices.GCHandle.ToIntPtr(System.Runtime.InteropServices.GCHandle.Alloc(value)).ToPointer();
     }
 
-    internal unsafe static object aqj()
+    internal unsafe static object GetStateLock()
     {
         return StateHandle != null ? System.Runtime.InteropServices.GCHandle.FromIntPtr(new System.IntPtr(StateHandle)).Target : null;
     }
 
-    internal unsafe static void aqk()
+    internal unsafe static void FreeStateHandle()
     {
         if (StateHandle != null)
         {
@@ -144,8 +144,8 @@ internal partial class Module1
     internal unsafe static int _atexit_m(delegate*<void> func)
     {
         fixed (uint* size = &AtExitCapacity)
-        fixed (void** end = &xu)
-        fixed (void** begin = &xq)
+        fixed (void** end = &__onexitend_m)
+        fixed (void** begin = &__onexitbegin_m)
         {
             return _atexit_helper(func, size, (void***)end, (void***)begin);
         }
@@ -154,8 +154,8 @@ internal partial class Module1
     internal unsafe static void _exit_callback()
     {
         fixed (uint* size = &AtExitCapacity)
-        fixed (void** end = &xu)
-        fixed (void** begin = &xq)
+        fixed (void** end = &__onexitend_m)
+        fixed (void** begin = &__onexitbegin_m)
         {
             RunAtExitList(begin, end, size);
         }
@@ -208,13 +208,13 @@ internal partial class Module1
     /// <summary>
     /// Registered by RegisterAtExit: gives back every node AddFacetNode pushed.
     /// </summary>
-    internal unsafe static void aqv()
+    internal unsafe static void FreeFacetNodes()
     {
-        while (xx != null)
+        while (FacetListHead != null)
         {
-            std._Fac_node* next = (std._Fac_node*)*(int*)xx;
-            delete(xx, 8u);
-            xx = next;
+            std._Fac_node* next = (std._Fac_node*)*(int*)FacetListHead;
+            delete(FacetListHead, 8u);
+            FacetListHead = next;
         }
     }
 
@@ -229,7 +229,7 @@ internal partial class Module1
     /// <summary>
     /// The module has a per-process part (the process at-exit list).
     /// </summary>
-    internal static bool apb()
+    internal static bool HasPerProcess()
     {
         return true;
     }
@@ -237,7 +237,7 @@ internal partial class Module1
     /// <summary>
     /// The module has a native part (its native heap and statics).
     /// </summary>
-    internal static bool apc()
+    internal static bool HasNative()
     {
         return true;
     }
@@ -245,7 +245,7 @@ internal partial class Module1
     /// <summary>
     /// The default domain's start: the native part, then the per-process part.
     /// </summary>
-    internal static void apf()
+    internal static void InitializeDefaultDomain()
     {
         if (NeedsInitialization())
         {
@@ -253,32 +253,32 @@ internal partial class Module1
             // starts on first use, so there is nothing to run here.
             __scrt_current_native_startup_state = __scrt_native_startup_state.initializing;
             __scrt_current_native_startup_state = __scrt_native_startup_state.initialized;
-            xg = true;
-            xd = true;
+            NativeInitialized = true;
+            NativeInitializedByStart = true;
             _initatexit_m();
-            wz = true;
+            PerProcessInitialized = true;
         }
     }
 
     /// <summary>
     /// The steps of InitializeLanguageSupport, each after the message that names it.
     /// </summary>
-    internal unsafe static void apt(b.LanguageSupport* d)
+    internal unsafe static void RunLanguageSupportSteps(b.LanguageSupport* d)
     {
         OnDefaultAppDomainInitFailed(d);
         SetHandleTarget((ie*)d, "The C++ module failed to load during appdomain initialization.\n");
         _initatexit_app_domain();
         PendingCount = 1;
-        wx = true;
+        AppDomainInitialized = true;
         OnUnloadRegistrationFailed(d);
     }
 
     /// <summary>
     /// The default domain's end when the last domain goes.
     /// </summary>
-    internal unsafe static void apw()
+    internal unsafe static void UninitializeDefaultDomain()
     {
-        if (wz || xg)
+        if (PerProcessInitialized || NativeInitialized)
         {
             ShutdownRuntime(null);
         }

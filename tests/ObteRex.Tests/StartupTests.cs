@@ -30,7 +30,7 @@ public unsafe class StartupTests : IDisposable
     {
         Module1._app_exit_callback();
         Module1.ShutdownRuntime(null);
-        Module1.xa = 0;
+        Module1.AppDomainCount = 0;
         Module1.ResetExitGuard();
         b.LanguageSupport languageSupport;
         Module1.AllocateGcHandle(&languageSupport);
@@ -65,12 +65,12 @@ public unsafe class StartupTests : IDisposable
     {
         Assert.Equal(__scrt_native_startup_state.initialized, Module1.__scrt_current_native_startup_state);
         Assert.False(Module1.NeedsInitialization());
-        Assert.Equal(1, Module1.xa);
+        Assert.Equal(1, Module1.AppDomainCount);
         Assert.Equal(1, Module1.PendingCount);
         Assert.Equal(32u, Module1.__exit_list_size_app_domain);
         Assert.Equal(0L, Entries(Module1.__onexitbegin_app_domain, Module1.__onexitend_app_domain));
         // The facet list's cleanup is the process list's one entry.
-        Assert.Equal(1L, Entries(Module1.xq, Module1.xu));
+        Assert.Equal(1L, Entries(Module1.__onexitbegin_m, Module1.__onexitend_m));
     }
 
     [Fact]
@@ -83,7 +83,7 @@ public unsafe class StartupTests : IDisposable
         {
             Assert.Equal(0, Module1._atexit_m(&Counter));
         }
-        Assert.Equal(43L, Entries(Module1.xq, Module1.xu));
+        Assert.Equal(43L, Entries(Module1.__onexitbegin_m, Module1.__onexitend_m));
 
         Module1._exit_callback();
         Module1._exit_callback();
@@ -104,10 +104,10 @@ public unsafe class StartupTests : IDisposable
         Module1.OnProcessExit(null, EventArgs.Empty);
         Module1.OnProcessExit(null, EventArgs.Empty);
         Assert.Equal(1, Count);
-        Assert.Equal(0, Module1.xa);
-        Assert.False(Module1.wz || Module1.xg);
+        Assert.Equal(0, Module1.AppDomainCount);
+        Assert.False(Module1.PerProcessInitialized || Module1.NativeInitialized);
         Assert.Equal(__scrt_native_startup_state.uninitialized, Module1.__scrt_current_native_startup_state);
-        Assert.True(Module1.xx == null);
+        Assert.True(Module1.FacetListHead == null);
         Assert.True(Module1.NeedsInitialization());
     }
 
@@ -125,13 +125,13 @@ public unsafe class StartupTests : IDisposable
     public void StartupDepthNestsAndTheLockStaysUntilZero()
     {
         int depth = Module1.StartupDepth;
-        object stateLock = Module1.aqj();
+        object stateLock = Module1.GetStateLock();
         Assert.True(Module1.EnterStartup());
         Assert.Equal(depth + 1, Module1.StartupDepth);
-        Assert.Same(stateLock, Module1.aqj());
+        Assert.Same(stateLock, Module1.GetStateLock());
         Module1.LeaveStartup();
         Assert.Equal(depth, Module1.StartupDepth);
-        Assert.Same(stateLock, Module1.aqj());
+        Assert.Same(stateLock, Module1.GetStateLock());
     }
 
     [Fact]
@@ -139,10 +139,10 @@ public unsafe class StartupTests : IDisposable
     {
         Module1.AddFacetNode((std._Facet_base*)0x1000);
         Module1.AddFacetNode((std._Facet_base*)0x2000);
-        Assert.Equal(0x2000, *(int*)((nint)Module1.xx + 4));
-        Assert.Equal(0x1000, *(int*)(*(int*)Module1.xx + 4));
-        Module1.aqv();
-        Assert.True(Module1.xx == null);
+        Assert.Equal(0x2000, *(int*)((nint)Module1.FacetListHead + 4));
+        Assert.Equal(0x1000, *(int*)(*(int*)Module1.FacetListHead + 4));
+        Module1.FreeFacetNodes();
+        Assert.True(Module1.FacetListHead == null);
     }
 
     [Fact]
