@@ -318,12 +318,12 @@ internal partial class Module1
     [System.Runtime.InteropServices.DllImport("msvcp140.dll", CallingConvention = System.Runtime.InteropServices.CallingConvention.ThisCall, SetLastError = true)]
     [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Unmanaged)]
     [System.Security.SuppressUnmanagedCodeSecurity]
-    internal unsafe extern static int ConvertIn(std.cb* p0, _Mbstatet* p1, sbyte* p2, sbyte* p3, sbyte** p4, sbyte* p5, sbyte* p6, sbyte** p7);
+    internal unsafe extern static int ConvertIn(std.codecvt* p0, _Mbstatet* p1, sbyte* p2, sbyte* p3, sbyte** p4, sbyte* p5, sbyte* p6, sbyte** p7);
 
     [System.Runtime.InteropServices.DllImport("msvcp140.dll", CallingConvention = System.Runtime.InteropServices.CallingConvention.ThisCall, SetLastError = true)]
     [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Unmanaged)]
     [System.Security.SuppressUnmanagedCodeSecurity]
-    internal unsafe extern static int ConvertOut(std.cb* p0, _Mbstatet* p1, sbyte* p2, sbyte* p3, sbyte** p4, sbyte* p5, sbyte* p6, sbyte** p7);
+    internal unsafe extern static int ConvertOut(std.codecvt* p0, _Mbstatet* p1, sbyte* p2, sbyte* p3, sbyte** p4, sbyte* p5, sbyte* p6, sbyte** p7);
 
     [System.Runtime.InteropServices.DllImport("msvcp140.dll", CallingConvention = System.Runtime.InteropServices.CallingConvention.ThisCall, SetLastError = true)]
     [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Unmanaged)]
@@ -353,7 +353,7 @@ internal partial class Module1
     [System.Runtime.InteropServices.DllImport("msvcp140.dll", CallingConvention = System.Runtime.InteropServices.CallingConvention.ThisCall, SetLastError = true)]
     [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Unmanaged)]
     [System.Security.SuppressUnmanagedCodeSecurity]
-    internal unsafe extern static int ConvertUnshift(std.cb* p0, _Mbstatet* p1, sbyte* p2, sbyte* p3, sbyte** p4);
+    internal unsafe extern static int ConvertUnshift(std.codecvt* p0, _Mbstatet* p1, sbyte* p2, sbyte* p3, sbyte** p4);
 
     [System.Runtime.InteropServices.DllImport("msvcp140.dll", CallingConvention = System.Runtime.InteropServices.CallingConvention.ThisCall, SetLastError = true)]
     [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Unmanaged)]
@@ -875,7 +875,7 @@ internal partial class Module1
         DestroyStringHandle((std.StringHandle*)thiss);
     }
 
-    internal unsafe static void DestroyStringVector(std.bv* d)
+    internal unsafe static void DestroyStringVector(std.StringVector* d)
     {
         TidyStringVector(d);
     }
@@ -1541,7 +1541,7 @@ internal partial class Module1
     /// Capacity is (end of storage at +8 minus first at +0) / 24 bytes per string. This method only
     /// grows and never shrinks. Above 178956970 elements ThrowVectorTooLong is called before ReallocateStringVector.
     /// </summary>
-    internal unsafe static void Reserve(std.bv* d, uint _Newcapacity)
+    internal unsafe static void Reserve(std.StringVector* d, uint _Newcapacity)
     {
         if (_Newcapacity > (uint)((*(int*)((nint)d + 8) - *(int*)d) / 24))
         {
@@ -1558,7 +1558,7 @@ internal partial class Module1
     /// vector is full, and PushBackReallocate takes the reallocating path. Otherwise the string is built in place
     /// and the end advances by one 24-byte element.
     /// </summary>
-    internal unsafe static void PushBack(std.bv* d, std.CppNarrowString* t)
+    internal unsafe static void PushBack(std.StringVector* d, std.CppNarrowString* t)
     {
         uint _Size = (uint)*(int*)((nint)d + 4);
         if (*(int*)((nint)d + 8) != (int)_Size)
@@ -1576,7 +1576,7 @@ internal partial class Module1
     /// Takes all three pointers and nulls them in _Right. _Right is left empty and no longer refers
     /// to the storage now owned by d.
     /// </summary>
-    internal unsafe static std.bv* MoveVector(std.bv* d, std.bv* _Right)
+    internal unsafe static std.StringVector* MoveVector(std.StringVector* d, std.StringVector* _Right)
     {
         *(int*)d = *(int*)_Right;
         *(int*)((nint)d + 4) = *(int*)((nint)_Right + 4);
@@ -1667,7 +1667,7 @@ internal partial class Module1
     /// Grows capacity by half. Example: capacity 10 with 12 requested gives 15, while 20 requested
     /// gives 20. If adding half would pass 178956970, the requested size is returned as is.
     /// </summary>
-    internal unsafe static uint CalculateGrowth(std.bv* d, uint _Newsize)
+    internal unsafe static uint CalculateGrowth(std.StringVector* d, uint _Newsize)
     {
         uint _Size = (uint)((*(int*)((nint)d + 8) - *(int*)d) / 24);
         uint _Grow = _Size >> 1;
@@ -2203,7 +2203,7 @@ internal partial class Module1
     /// </summary>
     internal unsafe static void InitStreamBuf(std.gs* d, std.locale* _Loc)
     {
-        std.cb* _Cvt = UseCodecvtFacet(_Loc);
+        std.codecvt* _Cvt = UseCodecvtFacet(_Loc);
         if (AlwaysNoConversion((std.codecvt_base*)_Cvt))
         {
             *(int*)((nint)d + 56) = 0;
@@ -2333,7 +2333,7 @@ internal partial class Module1
     /// stream the stream pointer is cleared, which makes the iterator compare equal to an end
     /// iterator.
     /// </summary>
-    internal unsafe static sbyte PeekIterator(std.bf* d)
+    internal unsafe static sbyte PeekIterator(std.istreambuf_iterator* d)
     {
         bool got = false;
         uint buffer = (uint)*(int*)d;
@@ -2358,7 +2358,7 @@ internal partial class Module1
     /// After advancing, the cached character is stale, so the fetched flag is cleared. At end of
     /// stream the iterator becomes an end iterator.
     /// </summary>
-    internal unsafe static void IncrementIterator(std.bf* d)
+    internal unsafe static void IncrementIterator(std.istreambuf_iterator* d)
     {
         uint _Obj = (uint)*(int*)d;
         if (_Obj != 0u && -1 != TakeChar((std.FileHandle*)_Obj))
@@ -2377,7 +2377,7 @@ internal partial class Module1
     /// are at end, whatever their positions.
     /// </summary>
     [return: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)]
-    internal unsafe static bool AreEqual(std.bf* l, std.bf* _Right)
+    internal unsafe static bool AreEqual(std.istreambuf_iterator* l, std.istreambuf_iterator* _Right)
     {
         if (*(byte*)((nint)l + 4) == 0)
         {
@@ -2741,7 +2741,7 @@ internal partial class Module1
     [System.Security.SecuritySafeCritical]
     internal unsafe static void OnDefaultAppDomainInitFailed(b.LanguageSupport* d)
     {
-        SetHandleTarget((ie*)d, "The C++ module failed to load while attempting to initialize the default appdomain.\n");
+        SetHandleTarget((GcRoot*)d, "The C++ module failed to load while attempting to initialize the default appdomain.\n");
         InitializeDefaultDomain();
     }
 
@@ -2749,7 +2749,7 @@ internal partial class Module1
     [System.Diagnostics.DebuggerStepThrough]
     internal unsafe static void OnUnloadRegistrationFailed(b.LanguageSupport* d)
     {
-        SetHandleTarget((ie*)d, "The C++ module failed to load during registration for the unload events.\n");
+        SetHandleTarget((GcRoot*)d, "The C++ module failed to load during registration for the unload events.\n");
         RegisterUninitializeHandler(new System.EventHandler(OnProcessExit));
     }
 
@@ -2832,14 +2832,14 @@ internal partial class Module1
     [System.Security.SecurityCritical]
     internal unsafe static b.LanguageSupport* AllocateGcHandle(b.LanguageSupport* d)
     {
-        AllocateHandle((ie*)d);
+        AllocateHandle((GcRoot*)d);
         return d;
     }
 
     [System.Security.SecurityCritical]
     internal unsafe static void FreeGcHandle(b.LanguageSupport* d)
     {
-        FreeHandle((ie*)d);
+        FreeHandle((GcRoot*)d);
     }
 
     /// <summary>
@@ -2855,7 +2855,7 @@ internal partial class Module1
         System.Runtime.CompilerServices.RuntimeHelpers.PrepareConstrainedRegions();
         try
         {
-            SetHandleTarget((ie*)d, "The C++ module failed to load.\n");
+            SetHandleTarget((GcRoot*)d, "The C++ module failed to load.\n");
             System.Runtime.CompilerServices.RuntimeHelpers.PrepareConstrainedRegions();
             // An empty try with the work in finally, inside a constrained region, keeps the
             // increment and the flag together. A thread abort cannot land between them, so
@@ -2876,7 +2876,7 @@ internal partial class Module1
             {
                 ReleaseAfterFailure(d, e);
             }
-            ThrowModuleLoadError(GetHandleTarget((ie*)d), e);
+            ThrowModuleLoadError(GetHandleTarget((GcRoot*)d), e);
         }
         catch
         {
@@ -2884,7 +2884,7 @@ internal partial class Module1
             {
                 ReleaseAfterFailure(d, null);
             }
-            ThrowModuleLoadError(GetHandleTarget((ie*)d), null);
+            ThrowModuleLoadError(GetHandleTarget((GcRoot*)d), null);
         }
     }
 
@@ -2893,7 +2893,7 @@ internal partial class Module1
     /// errors.
     /// </summary>
     [System.Security.SecuritySafeCritical]
-    internal unsafe static string GetHandleTarget(ie* d)
+    internal unsafe static string GetHandleTarget(GcRoot* d)
     {
         System.Runtime.InteropServices.GCHandle handle = (System.Runtime.InteropServices.GCHandle)new System.IntPtr(*(int*)d);
         return (string)handle.Target;
@@ -2901,7 +2901,7 @@ internal partial class Module1
 
     [System.Diagnostics.DebuggerStepThrough]
     [System.Security.SecurityCritical]
-    internal unsafe static ie* SetHandleTarget(ie* d, string t)
+    internal unsafe static GcRoot* SetHandleTarget(GcRoot* d, string t)
     {
         System.Runtime.InteropServices.GCHandle handle = (System.Runtime.InteropServices.GCHandle)new System.IntPtr(*(int*)d);
         handle.Target = t;
@@ -2913,7 +2913,7 @@ internal partial class Module1
     /// </summary>
     [System.Diagnostics.DebuggerStepThrough]
     [System.Security.SecurityCritical]
-    internal unsafe static void FreeHandle(ie* d)
+    internal unsafe static void FreeHandle(GcRoot* d)
     {
         System.Runtime.InteropServices.GCHandle handle = (System.Runtime.InteropServices.GCHandle)new System.IntPtr(*(int*)d);
         handle.Free();
@@ -2925,7 +2925,7 @@ internal partial class Module1
     /// </summary>
     [System.Security.SecuritySafeCritical]
     [System.Diagnostics.DebuggerStepThrough]
-    internal unsafe static ie* AllocateHandle(ie* d)
+    internal unsafe static GcRoot* AllocateHandle(GcRoot* d)
     {
         System.IntPtr t = (System.IntPtr)System.Runtime.InteropServices.GCHandle.Alloc(null);
         *(int*)d = (int)t.ToPointer();

@@ -91,14 +91,14 @@ internal partial class Module1
         return ch;
     }
 
-    private unsafe static readonly System.Lazy<int> CharConversionFacet = new System.Lazy<int>(() => (int)calloc(1u, (uint)sizeof(std.cb)));
+    private unsafe static readonly System.Lazy<int> CharConversionFacet = new System.Lazy<int>(() => (int)calloc(1u, (uint)sizeof(std.codecvt)));
 
     /// <summary>
     /// The locale's char-to-char conversion facet: one object on the native heap.
     /// </summary>
-    internal unsafe static std.cb* UseCodecvtFacet(std.locale* loc)
+    internal unsafe static std.codecvt* UseCodecvtFacet(std.locale* loc)
     {
-        return (std.cb*)CharConversionFacet.Value;
+        return (std.codecvt*)CharConversionFacet.Value;
     }
 
     /// <summary>

@@ -68,7 +68,7 @@ namespace b
 /// A GC handle kept as a 32-bit integer.
 /// </summary>
 [StructLayout(LayoutKind.Sequential, Size = 4)]
-internal struct ie { }
+internal struct GcRoot { }
 
 internal enum __scrt_native_startup_state
 {
@@ -266,7 +266,7 @@ internal partial class Module1
     internal unsafe static void RunLanguageSupportSteps(b.LanguageSupport* d)
     {
         OnDefaultAppDomainInitFailed(d);
-        SetHandleTarget((ie*)d, "The C++ module failed to load during appdomain initialization.\n");
+        SetHandleTarget((GcRoot*)d, "The C++ module failed to load during appdomain initialization.\n");
         _initatexit_app_domain();
         PendingCount = 1;
         AppDomainInitialized = true;

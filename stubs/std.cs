@@ -103,7 +103,7 @@ namespace std
     internal struct codecvt_base { }
 
     [StructLayout(LayoutKind.Sequential, Size = 8)]
-    internal struct cb { }
+    internal struct codecvt { }
 
     [StructLayout(LayoutKind.Sequential, Size = 1)]
     internal struct _Container_base0 { }
@@ -127,7 +127,7 @@ namespace std
     /// istreambuf_iterator: the stream buffer at +0, the fetched flag at +4, the cached char at +5.
     /// </summary>
     [StructLayout(LayoutKind.Sequential, Size = 8)]
-    internal struct bf { }
+    internal struct istreambuf_iterator { }
 
     [StructLayout(LayoutKind.Sequential, Size = 1)]
     internal struct bu { }
@@ -136,7 +136,7 @@ namespace std
     /// vector&lt;string&gt;: first at +0, last at +4, end of storage at +8; 24-byte elements.
     /// </summary>
     [StructLayout(LayoutKind.Sequential, Size = 12)]
-    internal struct bv { }
+    internal struct StringVector { }
 
     [StructLayout(LayoutKind.Sequential, Size = 1)]
     internal struct bw { }
@@ -380,7 +380,7 @@ internal partial class Module1
     /// Gives back each element's heap storage, then the element storage, and empties the vector. A
     /// vector with no storage is left as it is.
     /// </summary>
-    internal unsafe static void TidyStringVector(std.bv* d)
+    internal unsafe static void TidyStringVector(std.StringVector* d)
     {
         uint first = *(uint*)d;
         if (first == 0u)
@@ -405,7 +405,7 @@ internal partial class Module1
     /// Moves the elements into new storage for capacity elements; a 24-byte copy moves a string in
     /// this layout.
     /// </summary>
-    internal unsafe static void ReallocateStringVector(std.bv* d, uint capacity)
+    internal unsafe static void ReallocateStringVector(std.StringVector* d, uint capacity)
     {
         MoveStorage(d, capacity, AllocateNodes(null, capacity));
     }
@@ -414,7 +414,7 @@ internal partial class Module1
     /// PushBack on a full vector: where is the old end. The copy of value is built in the new
     /// storage before the old storage, where value may live, is given back.
     /// </summary>
-    internal unsafe static void PushBackReallocate(std.bv* d, uint where, std.CppNarrowString* value)
+    internal unsafe static void PushBackReallocate(std.StringVector* d, uint where, std.CppNarrowString* value)
     {
         uint size = (uint)((*(int*)((nint)d + 4) - *(int*)d) / 24);
         if (size == 178956970u)
@@ -428,7 +428,7 @@ internal partial class Module1
         *(int*)((nint)d + 4) = *(int*)((nint)d + 4) + 24;
     }
 
-    private unsafe static void MoveStorage(std.bv* d, uint capacity, std.CppNarrowString* storage)
+    private unsafe static void MoveStorage(std.StringVector* d, uint capacity, std.CppNarrowString* storage)
     {
         uint first = *(uint*)d;
         uint used = *(uint*)((nint)d + 4) - first;

@@ -97,7 +97,7 @@ public unsafe class StdTests
     [Fact]
     public void VectorGrowsByHalfAndKeepsItsStrings()
     {
-        std.bv* v = (std.bv*)Native.Zeroed(12u);
+        std.StringVector* v = (std.StringVector*)Native.Zeroed(12u);
         Module1.Reserve(v, 4u);
         Assert.Equal(96, *(int*)((nint)v + 8) - *(int*)v);
         string[] texts = { "one", "two", "a string long enough for the heap", "four" };
@@ -115,7 +115,7 @@ public unsafe class StdTests
         }
         Assert.Equal(texts[2], Native.Text((std.CppNarrowString*)(*(int*)v + 96)));
 
-        std.bv* moved = (std.bv*)Native.Zeroed(12u);
+        std.StringVector* moved = (std.StringVector*)Native.Zeroed(12u);
         Module1.MoveVector(moved, v);
         Assert.Equal(0, *(int*)v);
         Assert.Equal(texts[0], Native.Text((std.CppNarrowString*)*(int*)moved));
@@ -151,7 +151,7 @@ public unsafe class StdTests
         Assert.Equal("string too long", e.Message);
         Assert.Equal("abc", Native.Text(s));
 
-        e = Assert.Throws<InvalidOperationException>(() => { Module1.Reserve((std.bv*)Native.Zeroed(12u), 178956971u); });
+        e = Assert.Throws<InvalidOperationException>(() => { Module1.Reserve((std.StringVector*)Native.Zeroed(12u), 178956971u); });
         Assert.Equal("vector too long", e.Message);
     }
 }

@@ -91,9 +91,9 @@ public unsafe class StreamTests
     public void IteratorWalksTheGetAreaToTheEnd()
     {
         std.FileHandle* buffer = (std.FileHandle*)FileBuffer("abc", 0);
-        std.bf* it = (std.bf*)Native.Zeroed(8u);
+        std.istreambuf_iterator* it = (std.istreambuf_iterator*)Native.Zeroed(8u);
         *(int*)it = (int)buffer;
-        std.bf* end = (std.bf*)Native.Zeroed(8u);
+        std.istreambuf_iterator* end = (std.istreambuf_iterator*)Native.Zeroed(8u);
         string read = "";
         while (!Module1.AreEqual(it, end))
         {
